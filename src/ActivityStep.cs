@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public abstract class ActivityStep : WorkoutStep {
+	
+	protected ActivityStep()
+		: base()
+	{
+	}
+}

@@ -1,0 +1,22 @@
+public class AudioTheme
+{
+	private string themeName_;
+
+	private AudioTheme() {
+		themeName_ = "defaultThemeName";
+	}
+
+	public string themeName {
+		get {
+			return themeName_;
+		}
+		set {
+			themeName_ = value;
+		}
+	}
+	
+	public static AudioTheme themeFromName (string name) {
+		AudioTheme t = null;
+		return new AudioTheme() { themeName = name };
+	}
+}
