@@ -87,7 +87,7 @@ public class LoginPanelController : MonoBehaviour {
     void loginWasPressed() {
         string userName = ((Transform)userNameField.transform).GetComponent<UITextField>().Text;
         userName = userName.ToLower();
-        string password = ((Transform)passwordField.transform).GetComponent<UITextField>().Text;
+        string password = truePassword_;
         if(userName.Length > 0 && password.Length > 0) {
             removeAllChildren();
             login(userName, password);

@@ -145,6 +145,7 @@ public class WorkoutSessionLibrary {
 	
 	private void init() {
 		initCustomSessions();
+		initStockSessions();
 		initialized_ = true;
 	}
 

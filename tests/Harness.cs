@@ -1,0 +1,105 @@
+// Runs the program as its start does: the server stand-in on a free loopback port, a fresh data
+// folder, level 0 built by the app's Levels, commands typed through Host, output collected.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class ServerFixture : IDisposable
+{
+    private readonly Process server;
+    public readonly string Url;
+
+    public ServerFixture()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Url = "http://127.0.0.1:" + port;
+        string dll = Directory.GetFiles(Path.Combine(Root(), "stubs", "Server", "bin"), "Server.dll", SearchOption.AllDirectories)
+            .OrderByDescending(File.GetLastWriteTimeUtc).First();
+        server = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { dll, "--urls", Url }, RedirectStandardOutput = true, RedirectStandardError = true });
+        server.OutputDataReceived += (s, e) => { };
+        server.BeginOutputReadLine();
+        server.BeginErrorReadLine();
+        using var http = new HttpClient();
+        for (int i = 0; i < 100; i++)
+        {
+            try { http.GetAsync(Url + "/blog?format=feed&type=rss").Result.EnsureSuccessStatusCode(); return; }
+            catch (Exception) { Thread.Sleep(100); }
+        }
+        throw new InvalidOperationException("the server stand-in did not start");
+    }
+
+    private static string Root()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "BackpainYoga.slnx"))) dir = Path.GetDirectoryName(dir);
+        return dir;
+    }
+
+    public void Dispose() { server.Kill(true); server.Dispose(); }
+}
+
+[CollectionDefinition("app")]
+public class AppCollection : ICollectionFixture<ServerFixture> { }
+
+/// <summary>The program from its start, with a fresh data folder.</summary>
+public sealed class Game
+{
+    private static Game current;
+    public readonly List<string> Output = new List<string>();
+
+    public Game(ServerFixture server, string pageUrl = "")
+    {
+        Engine.ServerUrl = server.Url;
+        Engine.DataPath = Path.Combine(Path.GetTempPath(), "yoga-test-" + Guid.NewGuid().ToString("N"));
+        Engine.PageUrl = pageUrl;
+        if (current != null) Engine.Output -= current.Output.Add;
+        current = this;
+        Engine.Output += Output.Add;
+        Levels.Register();
+    }
+
+    /// <summary>Builds level 0 and lets it settle, as the program's start does.</summary>
+    public Game Start()
+    {
+        Engine.LoadLevel(0);
+        Engine.Run(Host.SettleSeconds);
+        return this;
+    }
+
+    public Game Do(params string[] commands)
+    {
+        foreach (string c in commands) Host.Command(c);
+        return this;
+    }
+
+    public Game LogIn(string email = "demo@example.com", string password = "yoga123")
+    {
+        return Do("type loginPanel/usernameField " + email, "type loginPanel/passwordField " + password, "tap loginPanel/loginButton");
+    }
+
+    /// <summary>The session id of the stored login.</summary>
+    public string SessionId()
+    {
+        return JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(PlayerPrefs.GetString("login_info"))["session_id"].ToString();
+    }
+
+    public GameObject Find(string path) { return Host.Find(path); }
+    public string Text(string path) { return Find(path).GetComponent<SpriteText>().Text; }
+    public bool Shown(string path) { return Find(path).activeInHierarchy; }
+
+    /// <summary>Logged exceptions: a job that logs one does not work.</summary>
+    public IEnumerable<string> Exceptions() { return Output.Where(l => l.Contains("Exception")); }
+}
