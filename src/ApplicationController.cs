@@ -607,7 +607,7 @@ public class ApplicationController : MonoBehaviour
         UserOptionsManager.sharedManager.delay = index;
         notificationTarget.BroadcastMessage( "delayDidChange", index, SendMessageOptions.DontRequireReceiver );
 
-        activeSession = WorkoutSessionLibrary.sharedManager.sessionWithDifficultyAndExerciseMode( UserOptionsManager.sharedManager.workoutLevel, UserOptionsManager.sharedManager.exerciseModes );
+        activeSession = WorkoutSessionLibrary.sharedManager.sessionWithDifficultyAndExerciseMode( UserOptionsManager.sharedManager.breathingDifficulty, UserOptionsManager.sharedManager.exerciseModes );
     }
     private void loadSurveyAnswers(int num)
     {

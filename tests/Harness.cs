@@ -90,10 +90,28 @@ public sealed class Game
         return Do("type loginPanel/usernameField " + email, "type loginPanel/passwordField " + password, "tap loginPanel/loginButton");
     }
 
+    /// <summary>Behind the subscription check: logs in against the server stand-in (the unpaid answer
+    /// still stores login_info), then loads level 1 itself and lets the app start.</summary>
+    public Game StartLevel1(string email = "demo@example.com", string password = "yoga123")
+    {
+        Start().LogIn(email, password);
+        Engine.LoadLevel(1);
+        Engine.Run(1f);
+        return this;
+    }
+
     /// <summary>The session id of the stored login.</summary>
     public string SessionId()
     {
         return JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(PlayerPrefs.GetString("login_info"))["session_id"].ToString();
+    }
+
+    /// <summary>The events that the server stand-in stores for the logged-in user.</summary>
+    public string ServerLog()
+    {
+        using var http = new HttpClient();
+        var body = new StringContent("{\"session_id\":\"" + SessionId() + "\",\"app\":\"backpain_yoga\"}");
+        return http.PostAsync(Engine.ServerUrl + "/api/get_log", body).Result.Content.ReadAsStringAsync().Result;
     }
 
     public GameObject Find(string path) { return Host.Find(path); }

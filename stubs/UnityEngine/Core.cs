@@ -379,7 +379,7 @@ namespace UnityEngine
         {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
-                Type t = a.GetType(name, false);
+                Type t = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false);
                 if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
             }
             if (required) throw new ArgumentException("Can't add component because class '" + name + "' doesn't exist!");
