@@ -112,6 +112,7 @@ public static partial class Levels
         app.surveyPanel = survey;
 
         BuildLevel1Menu(target, app);
+        BuildLevel1SessionEdit(target, app);
 
         app.sceneObject = Obj("scene", null, typeof(MeshRenderer));
         app.arCamObject = Obj("ARCamera", null, typeof(Camera));
