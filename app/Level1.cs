@@ -49,7 +49,9 @@ public static partial class Levels
         social.AddComponent<SocialIndicatorResponder>().rotationalSpeed = 30f;
         var rotisserie = cues.GetComponent<VisualCueRotisserie>();
         rotisserie.animationDuration = 0.5f;
-        rotisserie.cue = new[] { dial, anatomy, social };
+        rotisserie.cue = new[] { anatomy, dial, social };
+        dial.transform.position = Left;
+        social.transform.position = Right;
 
         GameObject audio = Obj("audio", target, typeof(AudioResponder));
         audio.GetComponent<AudioResponder>().endOfExerciseClip = new AudioClip("endOfExercise", 1.5f);
@@ -83,7 +85,7 @@ public static partial class Levels
         Obj("start", locations).transform.position = new Vector3(0, 1.5f, -6f);
         foreach (string path in new[] { "primaryToLeft", "leftToRight", "rightToPrimary", "primaryToRight", "rightToLeft", "leftToPrimary" })
             Obj(path, locations, typeof(iTweenPath)).GetComponent<iTweenPath>().pathName = path;
-        SetPaths(locations, new Vector3(0, 0, 0), new Vector3(-2, 0, 1), new Vector3(2, 0, 1));
+        SetPaths(locations, Vector3.zero, Left, Right);
 
         GameObject cameras = Obj("Cameras", target);
         GameObject detail = Obj("detailTexture", cameras, typeof(Camera));
@@ -121,6 +123,9 @@ public static partial class Levels
         imageTarget.SetActive(false);
         app.imageTargetObjects = new[] { imageTarget };
     }
+
+    /// <summary>Where the left and right visual cues stand; the primary one stands at the origin.</summary>
+    private static readonly Vector3 Left = new Vector3(-2, 0, 1), Right = new Vector3(2, 0, 1);
 
     /// <summary>A workout button: a control that sends its method to Application, with its responder.</summary>
     private static UIButton Button<T>(string name, GameObject parent, MonoBehaviour app, string method) where T : Component

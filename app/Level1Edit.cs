@@ -1,9 +1,24 @@
-// Level 1's session editor and its pattern pie (placeholder until written).
+// Level 1's session editor: SessionEditViewController with its labels, its left/right controls and
+// the pattern pie, whose material shows the texture that the controller's DialRenderer draws.
 using UnityEngine;
 
 public static partial class Levels
 {
     internal static void BuildLevel1SessionEdit(GameObject target, ApplicationController app)
     {
+        GameObject edit = Obj("sessionEdit", target, typeof(SessionEditViewController));
+        var controller = edit.GetComponent<SessionEditViewController>();
+        controller.sessionLabel = Text("sessionLabel", edit).GetComponent<SpriteText>();
+        controller.durationLabel = Text("durationLabel", edit).GetComponent<SpriteText>();
+        controller.pauseDurationLabel = Text("pauseDurationLabel", edit).GetComponent<SpriteText>();
+        controller.inhaleCountLabel = Text("inhaleCountLabel", edit).GetComponent<SpriteText>();
+        controller.inhaleRetainCountLabel = Text("inhaleRetainCountLabel", edit).GetComponent<SpriteText>();
+        controller.exhaleCountLabel = Text("exhaleCountLabel", edit).GetComponent<SpriteText>();
+        controller.exhaleRetainCountLabel = Text("exhaleRetainCountLabel", edit).GetComponent<SpriteText>();
+        controller.patternPie = Obj("patternPie", edit, typeof(MeshRenderer));
+        // inhaleLeft sends didSelectInhaleLeft, inhaleRetainRight didSelectInhaleRetainRight, and so on.
+        foreach (string part in new[] { "Inhale", "InhaleRetain", "Exhale", "ExhaleRetain", "Duration", "Pause" })
+            foreach (string side in new[] { "Left", "Right" })
+                Control<UIButton>(char.ToLower(part[0]) + part.Substring(1) + side, edit, controller, "didSelect" + part + side);
     }
 }

@@ -45,6 +45,7 @@ public class CameraController : MonoBehaviour
 		startButtonIndex = 0;
 		exerciseDefinitions = new List<ExerciseDefinition> (exercise.transform.GetComponentsInChildren<ExerciseDefinition> ());
 		applicationController = GameObject.Find ("Application").GetComponent<ApplicationController> ();
+		serverEventController = applicationController.eventManager;
 		Camera.main.transform.position = start_.transform.position;
 		Camera.main.transform.localEulerAngles = start_.transform.localEulerAngles;
 	}
@@ -567,7 +568,7 @@ public class CameraController : MonoBehaviour
 						),
 				"copy"
 				)) {
-				clipBoard = ed.cameras;
+				clipBoard = new List<GameObject> (ed.cameras);
 				storeCameraSettings ();
 			}
 		

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -18,6 +19,8 @@ public sealed class ServerFixture : IDisposable
 {
     private readonly Process server;
     public readonly string Url;
+    /// <summary>What the server stand-in has printed: a line for each request and each page view.</summary>
+    public readonly List<string> Log = new List<string>();
 
     public ServerFixture()
     {
@@ -29,7 +32,7 @@ public sealed class ServerFixture : IDisposable
         string dll = Directory.GetFiles(Path.Combine(Root(), "stubs", "Server", "bin"), "Server.dll", SearchOption.AllDirectories)
             .OrderByDescending(File.GetLastWriteTimeUtc).First();
         server = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { dll, "--urls", Url }, RedirectStandardOutput = true, RedirectStandardError = true });
-        server.OutputDataReceived += (s, e) => { };
+        server.OutputDataReceived += (s, e) => { lock (Log) Log.Add(e.Data); };
         server.BeginOutputReadLine();
         server.BeginErrorReadLine();
         using var http = new HttpClient();
@@ -95,6 +98,9 @@ public sealed class Game
     public Game StartLevel1(string email = "demo@example.com", string password = "yoga123")
     {
         Start().LogIn(email, password);
+        // As in a new run of the program, the app's static events hold no listener from an earlier level.
+        foreach (string e in new[] { "foundTracker", "lostTracker" })
+            typeof(DefaultTrackableEventHandler).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Engine.LoadLevel(1);
         Engine.Run(1f);
         return this;

@@ -111,6 +111,7 @@ public class Level1Tests
         Assert.Contains("\"workoutDidEnd\"", log);
         Assert.Contains("\"pre_survey\":2,\"post_survey\":4,\"instance_id\":\"" + App(game).instance_app_id, log);
         System.DateTime today = System.DateTime.Now;
+        Assert.Contains(game.Output, l => l.EndsWith("/workout-did-end/Stock Yoga Easy"));
         Assert.Equal(1, WorkoutLog.getCurrentCount("" + today.Day + today.Month + today.Year, WorkoutLog.getLogData()));
         Assert.Empty(game.Exceptions());
     }

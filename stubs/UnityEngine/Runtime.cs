@@ -243,17 +243,19 @@ namespace UnityEngine
         private static string pressed;
         private static bool pressedSeen;
 
-        /// <summary>The host presses the OnGUI button or grid cell with that label on the next OnGUI pass.</summary>
+        /// <summary>The host presses the OnGUI button or grid cell with that label (or "GROUP LABEL", GROUP being
+        /// the last label drawn before it) on the next OnGUI pass.</summary>
         public static void Press(string label) { pressed = label; pressedSeen = false; }
 
         /// <summary>Labels drawn on the last OnGUI pass (buttons, grid cells and labels).</summary>
         public static List<string> Drawn = new List<string>();
         private static List<string> drawing = new List<string>();
+        private static string group;
 
         private static bool Hit(string label)
         {
             drawing.Add(label);
-            if (pressed == null || pressed != label || pressedSeen) return false;
+            if (pressed == null || (pressed != label && pressed != group + " " + label) || pressedSeen) return false;
             pressedSeen = true;
             return true;
         }
@@ -262,10 +264,11 @@ namespace UnityEngine
         {
             Drawn = drawing;
             drawing = new List<string>();
+            group = null;
             if (pressedSeen) pressed = null;
         }
 
-        public static void Label(Rect position, string text) { drawing.Add(text); }
+        public static void Label(Rect position, string text) { drawing.Add(text); group = text; }
         public static bool Button(Rect position, string text) { return Hit(text); }
         public static bool RepeatButton(Rect position, string text) { return Hit(text); }
         public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount)
