@@ -176,6 +176,7 @@ public class LogViewController : MonoBehaviour {
 		errorText.SetActiveRecursively(false);
 		loadingSprite.SetActiveRecursively(false);
 		drawCalendar(currentCalendarDay_);
+		updateVisual();
 	}
 	
 	public void didSelectReset()

@@ -83,6 +83,7 @@ public class MenuSelectorController : MonoBehaviour {
             musicButton.renderer.material.color = page == "music" ? activeColor_ : inactiveColor_;
             musicButton.transform.FindChild("selIndicator").gameObject.SetActiveRecursively(page == "music" ? true : false);
             communityButton.renderer.material.color = page == "community" ? activeColor_ : inactiveColor_;
+            communityButton.transform.FindChild("selIndicator").gameObject.SetActiveRecursively(page == "community" ? true : false);
             infoButton.renderer.material.color = page == "info" ? activeColor_ : inactiveColor_;
             infoButton.transform.FindChild("selIndicator").gameObject.SetActiveRecursively(page == "info" ? true : false);
             accountButton.renderer.material.color = page == "account" ? activeColor_ : inactiveColor_;

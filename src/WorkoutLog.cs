@@ -1,7 +1,7 @@
 /*
  * Keeps a per-day count of completed workouts as a JSON object, stored under the PlayerPrefs key
  * log, that maps a date key to a number. logWorkout reads the object, adds one to today's entry
- * and writes the whole object back. getCurrentCount looks up a single entry, and resetLog replaces
+ * and the workout's seconds to its course's "<stockId>-<counts>" entry, and writes the whole object back. getCurrentCount looks up a single entry, and resetLog replaces
  * the log with an empty object.
  */
 using System;
@@ -50,6 +50,8 @@ public class WorkoutLog : MonoBehaviour {
     // caller of getCurrentCount must build its date key the same way to find these entries.
     string log_date = DateTime.Today.Day.ToString() + DateTime.Today.Month.ToString() + DateTime.Today.Year.ToString();
     dictionary[log_date] = getCurrentCount(log_date, reader) + 1;
+    string course = workout.session.stockId + "-" + workout.session.counts;
+    dictionary[course] = getCurrentCount(course, reader) + (int)workout.duration();
 
     string new_log = JsonWriter.Serialize(dictionary);
     Debug.Log(new_log);

@@ -198,13 +198,13 @@ public class WorkoutSessionLibrary {
 		customSessions_ = new List<WorkoutSession> ();
 		string customSessionString = PlayerPrefs.GetString("customSessions", string.Empty);
 		if (customSessionString.Length == 0) {
-			customSessions_.Add(createStockYogaMediumSession());
+			customSessions_.Add(sessionWithHash(iTween.Hash("stock", false, "name", "My Session", "scratch_name", "My Session", "inhale", 2, "exhale", 3)));
 		} 
 		else {
 			JsonFx.Json.JsonReader customSessions = new JsonFx.Json.JsonReader(customSessionString);
 			System.Array cSess = customSessions.Deserialize<System.Array>();
 			if (cSess.Length == 0) {
-				customSessions_.Add (createStockYogaMediumSession ());
+				customSessions_.Add (sessionWithHash(iTween.Hash("stock", false, "name", "My Session", "scratch_name", "My Session", "inhale", 2, "exhale", 3)));
 			}
 			for(var j = 0; j < cSess.Length; j++) {
 				

@@ -339,7 +339,7 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, OnGUI, then deferred Destroy and LoadLevel.</summary>
         public static void Frame()
         {
-            foreach (MonoBehaviour mb in Live()) if (!mb.started && mb.enabled && mb.awoken) { mb.started = true; Call(mb, "Start"); }
+            foreach (MonoBehaviour mb in Live()) if (!mb.started && mb.enabled && mb.awoken && mb.gameObject.activeInHierarchy) { mb.started = true; Call(mb, "Start"); }
             foreach (MonoBehaviour mb in Live()) if (mb.started && mb.enabled) Call(mb, "FixedUpdate");
             foreach (MonoBehaviour mb in Live()) if (mb.started && mb.enabled) Call(mb, "Update");
             iTweenHost.Step();

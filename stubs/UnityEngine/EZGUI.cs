@@ -190,6 +190,9 @@ public class UISlider : AutoSpriteControlBase
 /// <summary>A text field: typing enters one character at a time, each change reaching the delegates and the method.</summary>
 public class UITextField : AutoSpriteControlBase
 {
+    /// <summary>The text shows in the field's SpriteText, as EZ GUI's does.</summary>
+    public override string Text { get { return base.Text; } set { base.Text = value; SpriteText shown = GetComponentInChildren<SpriteText>(); if (shown != null) shown.Text = base.Text; } }
+
     /// <summary>Clears the field key by key, then types the text.</summary>
     public void Type(string typed)
     {
