@@ -101,8 +101,8 @@ public static partial class Levels
 
         GameObject survey = Obj("surveyPanel", target, typeof(surveyPanelResponder));
         var surveyResponder = survey.GetComponent<surveyPanelResponder>();
-        surveyResponder.questionText = Text("question", survey).GetComponent<SpriteText>();
-        surveyResponder.submitText = Text("submitLabel", survey, "Submit").GetComponent<SpriteText>();
+        surveyResponder.questionText = Label("question", survey);
+        surveyResponder.submitText = Label("submitLabel", survey, "Submit");
         GameObject answers = Obj("answers", survey);
         surveyResponder.button1 = Control<UIRadioBtn>("1", answers, surveyResponder, "radioButtonOneWasPressed");
         surveyResponder.button2 = Control<UIRadioBtn>("2", answers, surveyResponder, "radioButtonTwoWasPressed");

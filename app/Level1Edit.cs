@@ -8,13 +8,13 @@ public static partial class Levels
     {
         GameObject edit = Obj("sessionEdit", target, typeof(SessionEditViewController));
         var controller = edit.GetComponent<SessionEditViewController>();
-        controller.sessionLabel = Text("sessionLabel", edit).GetComponent<SpriteText>();
-        controller.durationLabel = Text("durationLabel", edit).GetComponent<SpriteText>();
-        controller.pauseDurationLabel = Text("pauseDurationLabel", edit).GetComponent<SpriteText>();
-        controller.inhaleCountLabel = Text("inhaleCountLabel", edit).GetComponent<SpriteText>();
-        controller.inhaleRetainCountLabel = Text("inhaleRetainCountLabel", edit).GetComponent<SpriteText>();
-        controller.exhaleCountLabel = Text("exhaleCountLabel", edit).GetComponent<SpriteText>();
-        controller.exhaleRetainCountLabel = Text("exhaleRetainCountLabel", edit).GetComponent<SpriteText>();
+        controller.sessionLabel = Label("sessionLabel", edit);
+        controller.durationLabel = Label("durationLabel", edit);
+        controller.pauseDurationLabel = Label("pauseDurationLabel", edit);
+        controller.inhaleCountLabel = Label("inhaleCountLabel", edit);
+        controller.inhaleRetainCountLabel = Label("inhaleRetainCountLabel", edit);
+        controller.exhaleCountLabel = Label("exhaleCountLabel", edit);
+        controller.exhaleRetainCountLabel = Label("exhaleRetainCountLabel", edit);
         controller.patternPie = Obj("patternPie", edit, typeof(MeshRenderer));
         // inhaleLeft sends didSelectInhaleLeft, inhaleRetainRight didSelectInhaleRetainRight, and so on.
         foreach (string part in new[] { "Inhale", "InhaleRetain", "Exhale", "ExhaleRetain", "Duration", "Pause" })

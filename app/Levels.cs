@@ -28,6 +28,9 @@ public static partial class Levels
         return go;
     }
 
+    /// <summary>The SpriteText of a new text object.</summary>
+    public static SpriteText Label(string name, GameObject parent, string text = "") { return Text(name, parent, text).GetComponent<SpriteText>(); }
+
     /// <summary>An EZ GUI control that sends the method to the script when it is tapped.</summary>
     public static T Control<T>(string name, GameObject parent, MonoBehaviour target, string method) where T : AutoSpriteControlBase
     {

@@ -11,9 +11,7 @@ public class ArAndCuesTests
 
     private static Game Level1(ServerFixture server) { return new Game(server).StartLevel1("sam@example.com", "stretch456"); }
 
-    private static WorkoutProcessingState State(Game game) { return game.Find("Application").GetComponent<WorkoutProcessor>().processingState; }
-
-    private static bool InstructorShown(Game game) { return game.Find("Application").GetComponent<ApplicationController>().notificationTarget.GetComponentsInChildren<SkinnedMeshRenderer>(true).Concat(game.Find("ImageTarget").GetComponentsInChildren<SkinnedMeshRenderer>(true)).Single().enabled; }
+    private static bool InstructorShown(Game game) { return game.App.notificationTarget.GetComponentsInChildren<SkinnedMeshRenderer>(true).Concat(game.Find("ImageTarget").GetComponentsInChildren<SkinnedMeshRenderer>(true)).Single().enabled; }
 
     private static void RunUntil(Game game, string phase)
     {
@@ -36,9 +34,9 @@ public class ArAndCuesTests
         Assert.True(InstructorShown(game));
         game.Do("tap notifications/beginButton", "wait 2", "track ImageTarget lost");
         Assert.False(InstructorShown(game));
-        Assert.Equal(WorkoutProcessingState.paused, State(game));
+        Assert.Equal(WorkoutProcessingState.paused, game.WorkoutState);
         game.Do("tap notifications/resumeButton");
-        Assert.Equal(WorkoutProcessingState.paused, State(game));
+        Assert.Equal(WorkoutProcessingState.paused, game.WorkoutState);
 
         game.Do("tap notifications/exitArButton", "wait 1.5");
         Assert.True(game.Shown("scene"));

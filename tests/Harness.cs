@@ -120,6 +120,9 @@ public sealed class Game
         return http.PostAsync(Engine.ServerUrl + "/api/get_log", body).Result.Content.ReadAsStringAsync().Result;
     }
 
+    public ApplicationController App { get { return Find("Application").GetComponent<ApplicationController>(); } }
+    public WorkoutProcessingState WorkoutState { get { return Find("Application").GetComponent<WorkoutProcessor>().processingState; } }
+
     public GameObject Find(string path) { return Host.Find(path); }
     public string Text(string path) { return Find(path).GetComponent<SpriteText>().Text; }
     public bool Shown(string path) { return Find(path).activeInHierarchy; }

@@ -11,27 +11,22 @@ public class Level1Tests
     private readonly ServerFixture server;
     public Level1Tests(ServerFixture server) { this.server = server; }
 
-    private static ApplicationController App(Game game) { return game.Find("Application").GetComponent<ApplicationController>(); }
-
     private static bool Begun(Game game) { return game.Output.Contains("Workout did begin"); }
-
-    private static WorkoutProcessingState State(Game game) { return game.Find("Application").GetComponent<WorkoutProcessor>().processingState; }
-
     [Fact]
     public void StartAppliesTheServersPreferencesAndShowsTheEasySessionAndTheWarningOnce()
     {
         var first = new Game(server).StartLevel1();
-        App(first).musicStyleDidChange("Harmony");
+        first.App.musicStyleDidChange("Harmony");
         first.Do("wait 0.2");
 
         var game = new Game(server).StartLevel1();
         Assert.Equal("Harmony", UserOptionsManager.sharedManager.musicStyle);
         Assert.Equal("Harmony", game.Find("notifications/audio").GetComponent<AudioResponder>().soundPack.packName);
-        Assert.Equal(new[] { "ust", "pav", "flo", "bri", "bhu" }, App(game).activeWorkout.session.exercises.Select(e => e.name));
+        Assert.Equal(new[] { "ust", "pav", "flo", "bri", "bhu" }, game.App.activeWorkout.session.exercises.Select(e => e.name));
         Assert.Equal("6:13", game.Text("notifications/workoutDescriptionDuration"));
         Assert.Contains(game.Output, l => l.EndsWith("/application-start"));
         Assert.Contains("\"appDidStart\",\"timestamp\"", game.ServerLog());
-        Assert.Contains(App(game).instance_app_id, game.ServerLog());
+        Assert.Contains(game.App.instance_app_id, game.ServerLog());
         Assert.True(game.Shown("warningPopupMessage"));
         game.Do("tap warningPopupMessage/close");
         Assert.Null(game.Find("warningPopupMessage"));
@@ -62,12 +57,12 @@ public class Level1Tests
         game.Do("tap notifications/surveyPanel/submit");
         Assert.True(game.Shown("notifications/surveyPanel"));
         game.Do("tap notifications/surveyPanel/answers/3", "tap notifications/surveyPanel/submit");
-        Assert.Equal(App(game).activeLanguage.starting, game.Text("notifications/surveyPanel/submitLabel"));
+        Assert.Equal(game.App.activeLanguage.starting, game.Text("notifications/surveyPanel/submitLabel"));
         Assert.False(Begun(game));
         game.Do("wait 1.5");
         Assert.True(Begun(game));
         Assert.False(game.Shown("notifications/surveyPanel"));
-        Assert.Equal(3, App(game).preWorkoutSurveyResult);
+        Assert.Equal(3, game.App.preWorkoutSurveyResult);
     }
 
     [Fact]
@@ -109,7 +104,7 @@ public class Level1Tests
         game.Do("tap notifications/surveyPanel/answers/4", "tap notifications/surveyPanel/submit", "wait 0.5");
         string log = game.ServerLog();
         Assert.Contains("\"workoutDidEnd\"", log);
-        Assert.Contains("\"pre_survey\":2,\"post_survey\":4,\"instance_id\":\"" + App(game).instance_app_id, log);
+        Assert.Contains("\"pre_survey\":2,\"post_survey\":4,\"instance_id\":\"" + game.App.instance_app_id, log);
         System.DateTime today = System.DateTime.Now;
         Assert.Contains(game.Output, l => l.EndsWith("/workout-did-end/Stock Yoga Easy"));
         Assert.Equal(1, WorkoutLog.getCurrentCount("" + today.Day + today.Month + today.Year, WorkoutLog.getLogData()));
@@ -121,16 +116,16 @@ public class Level1Tests
     {
         var game = new Game(server).StartLevel1("sam@example.com", "stretch456").Do("tap notifications/beginButton", "wait 3");
         game.Do("tap notifications/pauseButton", "wait 1");
-        Assert.Equal(App(game).activeLanguage.paused, game.Text("notifications/phaseLabel"));
-        Assert.Equal(WorkoutProcessingState.paused, State(game));
+        Assert.Equal(game.App.activeLanguage.paused, game.Text("notifications/phaseLabel"));
+        Assert.Equal(WorkoutProcessingState.paused, game.WorkoutState);
         game.Do("tap notifications/resumeButton", "wait 1");
-        Assert.Equal(WorkoutProcessingState.inprocess, State(game));
+        Assert.Equal(WorkoutProcessingState.inprocess, game.WorkoutState);
         game.Do("tap notifications/skipNextButton", "wait 1");
         Assert.Contains(game.Output, l => l.StartsWith("Workout exercise did begin: pav"));
         game.Do("tap notifications/skipPrevButton", "wait 1");
         Assert.Equal(2, game.Output.Count(l => l.StartsWith("Workout exercise did begin: ust")));
         game.Do("tap notifications/stopButton", "wait 1");
-        Assert.NotEqual(WorkoutProcessingState.inprocess, State(game));
+        Assert.NotEqual(WorkoutProcessingState.inprocess, game.WorkoutState);
         Assert.Empty(game.Exceptions());
     }
 

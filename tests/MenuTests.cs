@@ -19,7 +19,6 @@ public class MenuTests
         return new Game(server).StartLevel1(email, password).Do(Title, "wait 0.5");
     }
 
-    private static ApplicationController App() { return GameObject.Find("Application").GetComponent<ApplicationController>(); }
     private static string[] Tap(params string[] paths) { return paths.Select(p => "tap " + p).ToArray(); }
     private static string First(Game game, string list) { return game.Find(list + "/TextScroller").GetComponent<UIScrollList>().Items().First().Text; }
 
@@ -67,8 +66,8 @@ public class MenuTests
         Assert.Equal("4.90 breaths/min", game.Do(Tap(C + "stock/medium")).Text(C + "common/bpm"));
         Assert.Equal("selected", game.Find(C + "stock/medium").GetComponent<UIStateToggleBtn>().StateName);
         game.Do(Title, "wait 0.5");
-        Assert.Equal("1 : 2", App().activeWorkout.session.name);
-        Assert.Equal(26, App().activeWorkout.session.exercises[0].repetitions);
+        Assert.Equal("1 : 2", game.App.activeWorkout.session.name);
+        Assert.Equal(26, game.App.activeWorkout.session.exercises[0].repetitions);
         Assert.Equal("4:52", game.Text("notifications/workoutDescriptionDuration"));
         Assert.Empty(game.Exceptions());
     }
@@ -99,7 +98,7 @@ public class MenuTests
     public void CustomSessionsComeBackOnTheNextStart()
     {
         var game = Open().Do("tap " + C + "level/left", "type " + C + "create/name Evening", "tap " + C + "create/create", Title, "wait 0.5");
-        Assert.Equal("Evening", App().activeWorkout.session.name);
+        Assert.Equal("Evening", game.App.activeWorkout.session.name);
         game.Do(Title, "wait 0.5", "tap " + M + "accountButton", "tap " + M + "account/logout");
         Assert.Equal("Evening", game.StartLevel1().Do(Title, "wait 0.5").Text(C + "level/label"));
         Assert.Empty(game.Exceptions());
@@ -112,7 +111,7 @@ public class MenuTests
         var game = Open("sam@example.com", "stretch456").Do(Tap(C + "level/right", C + "level/right", C + "level/right", M + "musicButton"));
         game.Do(Tap(S + "style/right", S + "delay/right", S + "foregroundVolume/left", S + "backgroundVolume/left", S + "chimeBetween", S + "chimeAtEnd", S + "voiceCues"));
         Assert.Equal(new[] { "Harmony", "6 sec" }, new[] { "style/value", "delay/value" }.Select(p => game.Text(S + p)));
-        Assert.Equal("Stock Yoga Easy", App().activeWorkout.session.name); // a delay change rebuilds the session from the breathing difficulty
+        Assert.Equal("Stock Yoga Easy", game.App.activeWorkout.session.name); // a delay change rebuilds the session from the breathing difficulty
         game.Do(Tap(S + "language/right"));
         Assert.Equal(new[] { "deutsch", "Stil" }, new[] { "language/value", "style/text" }.Select(p => game.Text(S + p)));
         Assert.Equal("Einatmen", game.Do(Tap(M + "coursesButton")).Text(C + "common/inhaleText"));
@@ -152,7 +151,7 @@ public class MenuTests
     public void AFinishedCourseGrowsItsLotusAndResetEmptiesTheLog()
     {
         var game = Open().Do(Title, "wait 0.5"); // closing the menu makes Beginner 1 : 2 at 2 counts the active session
-        WorkoutLog.logWorkout(App().activeWorkout); // what ExerciseLoggerResponder does when a workout ends
+        WorkoutLog.logWorkout(game.App.activeWorkout); // what ExerciseLoggerResponder does when a workout ends
         game.Do(Title, "wait 0.5", "tap " + M + "logButton");
         Renderer lotus = game.Find(M + "log/lotuses/00").GetComponent<Renderer>();
         Assert.True(lotus.enabled);
@@ -235,9 +234,9 @@ public class MenuTests
         Assert.Equal(0, UserOptionsManager.sharedManager.exerciseModes[4]);
         game.Do(Tap(S + "normal", S + "medium"));
         Assert.Equal(1, UserOptionsManager.sharedManager.exerciseModes[4]);
-        Assert.Equal(("Stock Yoga Medium", "1. Warrior"), (App().activeWorkout.session.name, game.Text(S + "poseSelector/name")));
+        Assert.Equal(("Stock Yoga Medium", "1. Warrior"), (game.App.activeWorkout.session.name, game.Text(S + "poseSelector/name")));
         game.Do(Tap(S + "easy"));
-        Assert.Equal("Stock Yoga Easy", App().activeWorkout.session.name);
+        Assert.Equal("Stock Yoga Easy", game.App.activeWorkout.session.name);
         Assert.Empty(game.Exceptions());
     }
 

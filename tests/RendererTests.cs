@@ -15,7 +15,7 @@ public class RendererTests
         return WorkoutSessionLibrary.sharedManager.sessionWithHash(iTween.Hash("stock", false, "name", "Mine", "scratch_name", "Mine", "inhale", 2, "exhale", 3)).exercises[0];
     }
 
-    private static AppSkin Skin(Game game) { return game.Find("Application").GetComponent<ApplicationController>().activeSkin; }
+    private static AppSkin Skin(Game game) { return game.App.activeSkin; }
 
     /// <summary>Each colour's share of 1000 points on a ring inside the pie, going clockwise from +x.</summary>
     private static float[] Shares(Texture2D t, params Color[] colors)

@@ -313,7 +313,6 @@ namespace UnityEngine
         public static event Action<string> Output = Console.WriteLine;
         public static bool QuitRequested;
         public static int loadedLevel { get; private set; } = -1;
-        public static int frameCount { get; private set; }
 
         internal static void Print(string line) { Output?.Invoke(line); }
 
@@ -349,7 +348,6 @@ namespace UnityEngine
             GUI.EndPass();
             Input.EndFrame();
             Time.Advance();
-            frameCount++;
             foreach (Object o in pendingDestroy.ToArray()) if (o) o.DestroyNow();
             pendingDestroy.Clear();
             if (pendingLevel >= 0) { int l = pendingLevel; pendingLevel = -1; LoadLevel(l); }

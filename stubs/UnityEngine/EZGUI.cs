@@ -38,14 +38,13 @@ public class SpriteRoot : MonoBehaviour
 public class PackedSprite : SpriteRoot
 {
     public string animationName;
-    public int animationIndex;
     public int frame;
     public float framerate = 15f;
     public bool playing;
     public bool reversed;
 
     public void PlayAnim(string name) { Play(name, 0, false); }
-    public void PlayAnim(int index, int startFrame) { animationIndex = index; Play(animationName, startFrame, false); }
+    public void PlayAnim(int index, int startFrame) { Play(animationName, startFrame, false); }
     public void PlayAnimInReverse(string name) { Play(name, frame, true); }
     public void PauseAnim() { playing = false; }
     public void StopAnim() { playing = false; frame = 0; }
@@ -142,7 +141,6 @@ public class UIStateToggleBtn : AutoSpriteControlBase
     private int state;
 
     public string StateName { get { return states.Length == 0 ? string.Empty : states[state]; } }
-    public int StateNum { get { return state; } }
 
     public void SetToggleState(string name)
     {
@@ -214,7 +212,6 @@ public class UIScrollList : MonoBehaviour
     private float scrollPosition;
 
     public float ScrollPosition { get { return scrollPosition; } set { scrollPosition = Mathf.Clamp01(value); } }
-    public int Count { get { return Items().Count(); } }
 
     public IUIObject CreateItem(GameObject prefab, string itemText)
     {

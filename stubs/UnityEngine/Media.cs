@@ -121,9 +121,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public int cullingMask = -1;
-        public float depth;
-        public float fieldOfView = 60f;
-        public Texture2D targetTexture;
 
         /// <summary>The first enabled camera tagged "MainCamera" on an active object.</summary>
         public static Camera main
@@ -135,7 +132,6 @@ namespace UnityEngine
             }
         }
         public static Camera mainCamera { get { return main; } }
-        public void Render() { }
     }
 
     public class AnimationClip : Object
@@ -201,7 +197,6 @@ namespace UnityEngine
             if (this.clip == null) this.clip = clip;
         }
         public AnimationState this[string name] { get { return states.TryGetValue(name, out AnimationState s) ? s : null; } }
-        public int GetClipCount() { return states.Count; }
 
         public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string animation)

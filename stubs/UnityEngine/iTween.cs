@@ -31,7 +31,7 @@ public class iTween
             return;
         }
         Vector3 to = args["position"] is Transform goal ? goal.position : args["position"] is Vector3 v3 ? v3 : t.position;
-        iTweenHost.Add(target, args, () => t.position, p => t.position = Vector3.Lerp(iTweenHost.From(p), Axes(args, to), p.eased));
+        iTweenHost.Add(target, args, () => t.position, p => t.position = Vector3.Lerp(p.from, Axes(args, to), p.eased));
     }
 
     public static void MoveBy(GameObject target, Hashtable args)
@@ -52,14 +52,14 @@ public class iTween
         Transform t = target.transform;
         Vector3 to = args["rotation"] is Transform goal ? goal.rotation.eulerAngles : args["rotation"] is Vector3 v3 ? v3 : t.rotation.eulerAngles;
         iTweenHost.Add(target, args, () => t.rotation.eulerAngles,
-            p => t.rotation = Quaternion.Euler(LerpAngles(iTweenHost.From(p), Axes(args, to), p.eased)));
+            p => t.rotation = Quaternion.Euler(LerpAngles(p.from, Axes(args, to), p.eased)));
     }
 
     public static void ScaleTo(GameObject target, Hashtable args)
     {
         Transform t = target.transform;
         Vector3 to = args["scale"] is Vector3 v3 ? v3 : t.localScale;
-        iTweenHost.Add(target, args, () => t.localScale, p => t.localScale = Vector3.Lerp(iTweenHost.From(p), Axes(args, to), p.eased));
+        iTweenHost.Add(target, args, () => t.localScale, p => t.localScale = Vector3.Lerp(p.from, Axes(args, to), p.eased));
     }
 
     public static void ScaleFrom(GameObject target, Hashtable args)
@@ -151,10 +151,9 @@ public class iTweenPath : MonoBehaviour
 
 namespace UnityEngine
 {
-    /// <summary>How far a tween has gone: raw share of its time and the eased share.</summary>
+    /// <summary>How far a tween has gone: the eased share of its time, from its starting value.</summary>
     public sealed class iTweenProgress
     {
-        public float raw;
         public float eased;
         internal Vector3 from;
     }
@@ -175,8 +174,6 @@ namespace UnityEngine
         }
 
         private static readonly List<Tween> tweens = new List<Tween>();
-
-        internal static Vector3 From(iTweenProgress p) { return p.from; }
 
         internal static void Add(GameObject target, Hashtable args, Func<Vector3> begin, Action<iTweenProgress> apply)
         {
@@ -214,7 +211,6 @@ namespace UnityEngine
                     Callback(tw, "onstart");
                 }
                 float raw = tw.time <= 0 ? 1f : Mathf.Clamp01((tw.elapsed - tw.delay) / tw.time);
-                tw.progress.raw = raw;
                 tw.progress.eased = Ease(tw.ease, raw);
                 try { tw.apply(tw.progress); }
                 catch (Exception e) { Engine.LogException(e); raw = 1f; }

@@ -69,7 +69,7 @@ public class XMLNode
 			else if (list != null)
 			{
 				int index;
-				if (!int.TryParse(step, out index) || index < 0 || index >= list.Count)
+				if (!int.TryParse(step, out index) || index < 0 || index >= list.length)
 				{
 					return null;
 				}

@@ -8,13 +8,8 @@ public class XMLNodeList
 {
 	private readonly List<XMLNode> nodes = new List<XMLNode>();
 
-	// InteractiveRSSUtility reads the lowercase "length" (UnityScript style); Count is the same.
+	// InteractiveRSSUtility reads the lowercase "length" (UnityScript style).
 	public int length
-	{
-		get { return nodes.Count; }
-	}
-
-	public int Count
 	{
 		get { return nodes.Count; }
 	}
