@@ -209,7 +209,6 @@ public static partial class Levels
         return page.GetComponent<UIPanel>();
     }
 
-
     /// <summary>Buttons under the parent, each sending its method to the script: name, method, name, method…</summary>
     private static void Buttons(GameObject parent, MonoBehaviour script, params string[] namesAndMethods)
     {
