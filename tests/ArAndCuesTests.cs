@@ -20,6 +20,13 @@ public class ArAndCuesTests
 
     private int ServerLines(string part) { lock (server.Log) return server.Log.Count(l => l != null && l.Contains(part)); }
 
+    /// <summary>The server prints its lines a little after it answers: waits until no more come.</summary>
+    private void Settle()
+    {
+        for (int count = -1; ; System.Threading.Thread.Sleep(500))
+            lock (server.Log) { if (server.Log.Count == count) return; count = server.Log.Count; }
+    }
+
     [Fact]
     public void ArModeShowsTheInstructorOnTheTrackedTargetOnly()
     {
@@ -56,6 +63,7 @@ public class ArAndCuesTests
         Assert.Contains("pos", GUI.Drawn);
         Transform start = game.Find("camera locations/start").transform;
         Vector3 before = start.position;
+        Settle();
         int posts = ServerLines("/persist_custom_camera.php");
 
         game.Do("gui pos x+", "gui rot y+");
@@ -78,6 +86,7 @@ public class ArAndCuesTests
         game.Do("gui paste");
         Assert.Equal(points + 1, ust.cameras.Count);
         Assert.Contains("\"num_of_points\":\"" + (points + 1) + "\"", PlayerPrefs.GetString("custom_camera_backpain_yoga"));
+        Settle();
         Assert.True(ServerLines("/persist_custom_camera.php") > posts);
         Assert.Empty(game.Exceptions());
     }
@@ -120,9 +129,10 @@ public class ArAndCuesTests
     public void PageViewsReachTheAnalyticsServer()
     {
         string[] pages = { "/application-start", "/workout-did-begin/", "/workout-did-stop-manually" };
+        Settle();
         int[] before = pages.Select(ServerLines).ToArray();
         Level1(server).Do("tap notifications/beginButton", "wait 1", "tap notifications/stopButton");
-        System.Threading.Thread.Sleep(300);
+        Settle();
         Assert.Equal(before.Select(n => n + 1), pages.Select(ServerLines));
     }
 }
