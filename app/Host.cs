@@ -35,10 +35,16 @@ public static class Host
         {
             switch (parts[0])
             {
-                case "tap": Tap(Control(arg)); break;
-                case "type": Control(arg).GetComponent<UITextField>().Type(parts.Length > 2 ? parts[2] : string.Empty); break;
-                case "slide": Control(arg).GetComponent<UISlider>().Slide(float.Parse(parts[2], CultureInfo.InvariantCulture)); break;
-                case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+                case "tap": Tap(Shown(arg)); break;
+                case "type": Shown(arg).GetComponent<UITextField>().Type(parts.Length > 2 ? parts[2] : string.Empty); break;
+                case "slide": Shown(arg).GetComponent<UISlider>().Slide(float.Parse(parts[2], CultureInfo.InvariantCulture)); break;
+                case "key":
+                    var key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+                    if (parts.Length < 3) Input.PressKey(key);
+                    else if (parts[2] == "down") Input.HoldKey(key);
+                    else if (parts[2] == "up") Input.ReleaseKey(key);
+                    else throw new ArgumentException("a key goes down or up");
+                    break;
                 case "gui": GUI.Press(line.Trim().Substring(4)); break;
                 case "track":
                     Control(arg).GetComponent<TrackableBehaviour>().SetStatus(parts[2] == "found" ? TrackableBehaviour.Status.TRACKED : TrackableBehaviour.Status.NOT_FOUND);
@@ -65,10 +71,20 @@ public static class Host
         return go;
     }
 
-    /// <summary>A touch: an EZ GUI control sends its method, an object with a collider gets OnMouseDown and OnMouseUp.</summary>
-    public static void Tap(GameObject go)
+    /// <summary>A control that the screen shows: active, with its renderer and collider (where it has them) switched on.</summary>
+    private static GameObject Shown(string path)
     {
-        if (!go.activeInHierarchy) { Console.WriteLine(go.name + " is not shown"); return; }
+        GameObject go = Control(path);
+        Renderer renderer = go.GetComponent<Renderer>();
+        Collider collider = go.GetComponent<Collider>();
+        if (!go.activeInHierarchy || (renderer != null && !renderer.enabled) || (collider != null && !collider.enabled))
+            throw new InvalidOperationException(go.name + " is not shown");
+        return go;
+    }
+
+    /// <summary>A touch: an EZ GUI control sends its method, an object with a collider gets OnMouseDown and OnMouseUp.</summary>
+    private static void Tap(GameObject go)
+    {
         var control = go.GetComponent<AutoSpriteControlBase>();
         if (control != null) { control.Tap(); return; }
         if (go.GetComponent<Collider>() == null) throw new ArgumentException(go.name + " takes no touch");
@@ -76,12 +92,16 @@ public static class Host
         go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
     }
 
-    /// <summary>The screen: the tree under PATH (or the whole level) with active flags and what each control shows.</summary>
+    /// <summary>The screen: the tree under PATH (or the screen's orientation and the whole level) with active flags and what each control shows.</summary>
     public static string Show(string path = null)
     {
         var sb = new StringBuilder();
         if (path != null) Describe(Control(path), 0, sb);
-        else foreach (GameObject root in Engine.AllObjects().Where(go => go.transform.parent == null)) Describe(root, 0, sb);
+        else
+        {
+            sb.AppendLine("orientation " + Screen.orientation);
+            foreach (GameObject root in Engine.AllObjects().Where(go => go.transform.parent == null)) Describe(root, 0, sb);
+        }
         return sb.ToString();
     }
 

@@ -41,6 +41,7 @@ public static partial class Levels
         foreach (string sprite in new[] { "idle", "inhale", "exhale" }) Obj(sprite, anatomy, typeof(MeshRenderer), typeof(PackedSprite));
         var anatomical = anatomy.GetComponent<AnatomicalIndicatorResponder>();
         anatomical.lungs = Obj("lungs", anatomy, typeof(MeshRenderer), typeof(PackedSprite)).GetComponent<PackedSprite>();
+        Control<UIButton>("options", anatomy, anatomical, "showOptions");
         GameObject options = Obj("optionsPanel", anatomy, typeof(UIPanel));
         anatomical.opacitySlider = Control<UISlider>("opacitySlider", options, anatomical, "didChangeOpacity");
         options.SetActive(false);
@@ -48,6 +49,8 @@ public static partial class Levels
         social.AddComponent<BoxCollider>();
         social.AddComponent<SocialIndicatorResponder>().rotationalSpeed = 30f;
         var rotisserie = cues.GetComponent<VisualCueRotisserie>();
+        Control<UIButton>("left", cues, rotisserie, "rotateLeft");
+        Control<UIButton>("right", cues, rotisserie, "rotateRight");
         rotisserie.animationDuration = 0.5f;
         rotisserie.cue = new[] { anatomy, dial, social };
         dial.transform.position = Left;
@@ -76,7 +79,9 @@ public static partial class Levels
         Button<SkipNextButtonResponder>("skipNextButton", target, app, "skipNextButtonWasSelected");
         Button<SkipPrevButtonResponder>("skipPrevButton", target, app, "skipPrevButtonWasSelected");
         Button<OpenArButtonResponder>("openArButton", target, app, "enterArButtonWasSelected").gameObject.AddComponent<BoxCollider>();
-        Button<ExitArButtonResponder>("exitArButton", target, app, "exitArButtonWasSelected").gameObject.AddComponent<BoxCollider>();
+        // Outside AR mode the exit control is switched off, as ExitArButtonResponder leaves it.
+        UIButton exitAr = Button<ExitArButtonResponder>("exitArButton", target, app, "exitArButtonWasSelected");
+        exitAr.gameObject.AddComponent<BoxCollider>().enabled = exitAr.renderer.enabled = false;
 
         Obj("backdrop", target, typeof(GUITexture), typeof(BackdropResponder));
         Obj("screenHide", target, typeof(MeshRenderer));

@@ -1,5 +1,6 @@
 // Level 1's session editor: SessionEditViewController with its labels, its left/right controls and
-// the pattern pie, whose material shows the texture that the controller's DialRenderer draws.
+// the pattern pie, whose material shows the texture that the controller's DialRenderer draws. It is
+// built hidden, a panel that waits for its caller to show it and hand it an exercise (setExercise).
 using UnityEngine;
 
 public static partial class Levels
@@ -20,5 +21,6 @@ public static partial class Levels
         foreach (string part in new[] { "Inhale", "InhaleRetain", "Exhale", "ExhaleRetain", "Duration", "Pause" })
             foreach (string side in new[] { "Left", "Right" })
                 Control<UIButton>(char.ToLower(part[0]) + part.Substring(1) + side, edit, controller, "didSelect" + part + side);
+        edit.SetActive(false);
     }
 }

@@ -60,6 +60,7 @@ public static partial class Levels
         GameObject detail = s.exerciseDetail = Obj("ExerciseDetail", setup);
         Obj("TextScroller", detail, typeof(UIScrollList));
         Text("titleLabel", detail);
+        Text("poseLabel", detail).AddComponent<PoseLabelResponder>();
         Buttons(detail, s, "close", "closePoseWasHit");
         s.easySpriteTextDetail = Control<UIButton>("easy", detail, s, "easyWasHitDetail").gameObject;
         s.normalSpriteTextDetail = Control<UIButton>("normal", detail, s, "normalWasHitDetail").gameObject;

@@ -852,9 +852,10 @@ public class CoursesViewController : MonoBehaviour
 		if( sessionList_[sessionIdx_].exercises.Count == 0 )
 		{
 			sessionList_.RemoveAt(sessionIdx_);
-			sessionIdx_ = exerciseIdx_ = 0;
+			exerciseIdx_ = 0;
 			levels_.RemoveAt( levelIdx_ );
 			levelIdx_--;
+			sessionIdx_ = levelIdx_ > 2 ? levelIdx_ - 3 : 0;
 			sessionList_ = sessionListFromLevel( levelIdx_ );
 		}
 		editModeEnabled_ = false;

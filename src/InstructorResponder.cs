@@ -87,7 +87,7 @@ public class InstructorResponder : MonoBehaviour {
 	
 	void onCameraMoveComplete()
 	{
-		if (currentCameraAngle_ + 1 <= currentExerciseDef_.cameras.Count) {
+		if (currentExerciseDef_ != null && currentCameraAngle_ + 1 <= currentExerciseDef_.cameras.Count) {
 			currentCameraAngle_ = currentCameraAngle_ + 1 > currentExerciseDef_.cameras.Count ? 0 : currentCameraAngle_ + 1;
 			updateCameraAngle();
 		}
@@ -245,6 +245,7 @@ public class InstructorResponder : MonoBehaviour {
 	
 	void inhaleStepDidBegin(InhaleActivity ev)
 	{		
+		if (currentExerciseDef_ == null) return;
 		int index = System.Convert.ToInt32(ev.name.TrimStart('i', 'n', 'h', 'a', 'l', 'e')) - 1;
 		
 		string animName = currentExerciseDef_.inhales[index].animName;
@@ -270,6 +271,7 @@ public class InstructorResponder : MonoBehaviour {
 	
 	void exhaleStepDidBegin(ExhaleActivity ev)
 	{		
+		if (currentExerciseDef_ == null) return;
 		int index = System.Convert.ToInt32(ev.name.TrimStart('e', 'x', 'h', 'a', 'l', 'e')) - 1;
 		string animName = currentExerciseDef_.exhales[index].animName;
 		int animDir = currentExerciseDef_.exhales[index].animDir;
@@ -347,10 +349,10 @@ public class InstructorResponder : MonoBehaviour {
 		characterModel.animation.Play("Idle");
 	}
 	
-	void detailDifficultyWasChanged(string name)
+	void detailDifficultyWasChanged(int index)
 	{
 		poseInfoDidDisappear();
-		poseInfoWillShowPose(name);
+		if (index < exercises.Length) StartCoroutine(pingPongPose(index));
 	}
 	
 	void poseInfoDidAppear(string name)
@@ -359,7 +361,7 @@ public class InstructorResponder : MonoBehaviour {
 	
 	void poseInfoWillShowPose(string name)
 	{	
-		StartCoroutine(pingPongPose(name));
+		StartCoroutine(pingPongPose(getIndexFromName(name)));
 	}
 	
 	int getIndexFromName(string name) 
@@ -385,13 +387,12 @@ public class InstructorResponder : MonoBehaviour {
 		return result;
 	}
 	
-	IEnumerator pingPongPose(string name) 
+	IEnumerator pingPongPose(int index) 
 	{
 		ApplicationController appCont = GameObject.Find("Application").GetComponent<ApplicationController>();
 		
 		bool stillHasSteps = true;
 		int stepIndex = 0;
-		int index = getIndexFromName(name);
 		
 		while (stillHasSteps) {
 			if (stepIndex < exercises[index].inhales.Length) {
@@ -436,7 +437,7 @@ public class InstructorResponder : MonoBehaviour {
 			}
 		}
 		
-		StartCoroutine(pingPongPose(name));
+		StartCoroutine(pingPongPose(index));
 	}
 	
 	void nextExerciseWillStartIn(float delayTimer)

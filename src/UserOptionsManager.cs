@@ -109,12 +109,12 @@ public class UserOptionsManager {
   }
   
   /// <summary>
-  /// Kept as one comma-separated string, and the default yields seven entries of 1. Every entry
+  /// Kept as one comma-separated string, and the default yields nine entries of 1, one for each pose of the medium session. Every entry
   /// goes through int.Parse, which throws on anything that is not an integer.
   /// </summary>
   public int[] exerciseModes {
     get {
-      string exerciseModeString   = PlayerPrefs.GetString("exerciseModes", "1,1,1,1,1,1,1");
+      string exerciseModeString   = PlayerPrefs.GetString("exerciseModes", "1,1,1,1,1,1,1,1,1");
       string[] exerciseModeValues = exerciseModeString.Split(',');
       int[] exerciseModes         = new int[exerciseModeValues.Length];
 

@@ -34,30 +34,29 @@ public class VoiceOverResponder : MonoBehaviour {
     
     if (currentExercise != null) {
       ExerciseDefinition definition = getExerciseFromName(currentExercise.name);
-      if (definition != null)
-        currentVoiceOverSet_ = getSetFromName("english", definition);
+      currentVoiceOverSet_ = definition != null ? getSetFromName("english", definition) : null;
     }
   }
 
   void inhaleStepDidBegin(InhaleActivity activity) {
-    if (enableVoiceOvers && currentVoiceOverSet_.inhaleClips[inhaleCount] != null)
+    if (enableVoiceOvers && currentVoiceOverSet_ != null && currentVoiceOverSet_.inhaleClips[inhaleCount] != null)
       StartCoroutine( playClip(currentVoiceOverSet_.inhaleClips[inhaleCount]) );
     inhaleCount++;
   }
   
   void exhaleStepDidBegin(ExhaleActivity activity) {
-    if (enableVoiceOvers && currentVoiceOverSet_.exhaleClips[exhaleCount] != null)
+    if (enableVoiceOvers && currentVoiceOverSet_ != null && currentVoiceOverSet_.exhaleClips[exhaleCount] != null)
       StartCoroutine( playClip(currentVoiceOverSet_.exhaleClips[exhaleCount]) );
     exhaleCount++;
   }
   
   void workoutExercisePrePhaseDidBegin(WorkoutExercise ex) {
-    if (enableVoiceOvers && currentVoiceOverSet_.prepClip != null)
+    if (enableVoiceOvers && currentVoiceOverSet_ != null && currentVoiceOverSet_.prepClip != null)
       StartCoroutine( playClip(currentVoiceOverSet_.prepClip) );
   }
   
   void workoutExercisePostPhaseDidBegin(WorkoutExercise ex) {
-    if (enableVoiceOvers && currentVoiceOverSet_.exitClip != null)
+    if (enableVoiceOvers && currentVoiceOverSet_ != null && currentVoiceOverSet_.exitClip != null)
       StartCoroutine( playClip(currentVoiceOverSet_.exitClip) );
   }
   

@@ -30,7 +30,11 @@ public class ArAndCuesTests
     [Fact]
     public void ArModeShowsTheInstructorOnTheTrackedTargetOnly()
     {
-        var game = Level1(server).Do("tap notifications/openArButton", "wait 1.5");
+        var game = Level1(server);
+        GameObject exit = game.Find("notifications/exitArButton");
+        Assert.False(exit.renderer.enabled || exit.GetComponent<Collider>().enabled); // outside AR mode it takes no tap
+        game.Do("tap notifications/openArButton", "wait 1.5");
+        Assert.True(exit.renderer.enabled && exit.GetComponent<Collider>().enabled);
         Assert.True(game.Shown("ARCamera"));
         Assert.True(game.Shown("ImageTarget"));
         Assert.False(game.Shown("scene"));
@@ -56,10 +60,7 @@ public class ArAndCuesTests
     [Fact]
     public void CameraEditingMovesPointsAndStoresTheSettings()
     {
-        var game = Level1(server).Do("tap notifications/beginButton", "wait 2");
-        Input.HoldKey(KeyCode.LeftAlt);
-        game.Do("wait 0.1", "tap notifications/pauseButton");
-        Input.ReleaseKey(KeyCode.LeftAlt);
+        var game = Level1(server).Do("tap notifications/beginButton", "wait 2", "key LeftAlt down", "tap notifications/pauseButton", "key LeftAlt up");
         Assert.Contains("pos", GUI.Drawn);
         Transform start = game.Find("camera locations/start").transform;
         Vector3 before = start.position;
@@ -96,14 +97,12 @@ public class ArAndCuesTests
     {
         var game = Level1(server);
         GameObject dial = game.Find("notifications/visualCues/dial");
-        game.Find("notifications/visualCues").SendMessage("rotateLeft");
-        game.Do("wait 1");
+        game.Do("tap notifications/visualCues/left", "wait 1");
         Assert.Equal(new Vector3(2, 0, 1), dial.transform.position);
         foreach (string cue in new[] { "anatomical", "dial", "social" }) game.Do("tap notifications/visualCues/" + cue);
         Assert.Equal(new[] { "social indicator was pressed" }, game.Output.Where(l => l.EndsWith("was pressed")));
 
-        game.Find("notifications/visualCues").SendMessage("rotateRight");
-        game.Do("wait 1", "tap notifications/visualCues/anatomical");
+        game.Do("tap notifications/visualCues/right", "wait 1", "tap notifications/visualCues/anatomical");
         Assert.Equal(new Vector3(-2, 0, 1), dial.transform.position);
         Assert.Contains("anatomical indicator was pressed", game.Output);
     }
@@ -111,11 +110,17 @@ public class ArAndCuesTests
     [Fact]
     public void TheAnatomicalIndicatorSetsItsOpacityAndBreathesWithTheLungs()
     {
-        var game = Level1(server).Do("slide notifications/visualCues/anatomical/optionsPanel/opacitySlider 0.3");
+        const string A = "notifications/visualCues/anatomical/";
+        var game = Level1(server).Do("slide " + A + "optionsPanel/opacitySlider 0.3");
+        Assert.NotEqual(0.3f, UserOptionsManager.sharedManager.anatomicalOpacity, 3); // the panel is closed: its slider takes no touch
+        game.Do("tap " + A + "options", "slide " + A + "optionsPanel/opacitySlider 0.3");
+        Assert.Equal(Vector3.one, game.Find(A + "optionsPanel").transform.localScale);
         Assert.Equal(0.3f, UserOptionsManager.sharedManager.anatomicalOpacity, 3);
-        Assert.Equal(0.3f, game.Find("notifications/visualCues/anatomical/inhale").renderer.material.color.a, 3);
+        Assert.Equal(0.3f, game.Find(A + "inhale").renderer.material.color.a, 3);
+        game.Do("tap " + A + "options");
+        Assert.False(game.Shown(A + "optionsPanel"));
 
-        var lungs = game.Find("notifications/visualCues/anatomical/lungs").GetComponent<PackedSprite>();
+        var lungs = game.Find(A + "lungs").GetComponent<PackedSprite>();
         game.Do("tap notifications/beginButton");
         RunUntil(game, "Inhale");
         Assert.True(lungs.playing);

@@ -112,6 +112,23 @@ public class Level1Tests
     }
 
     [Fact]
+    public void ABreathingCourseAfterAYogaWorkoutRunsToItsEndWithNoPoseOrVoiceCue()
+    {
+        var game = new Game(server).StartLevel1("sam@example.com", "stretch456").Do("tap notifications/beginButton", "wait 3", "tap notifications/stopButton");
+        Assert.Contains("ust_prep", AudioSource.Played);
+        game.Do("tap notifications/menuBar/menuTitle", "wait 0.5", "tap notifications/menuBar/menuTitle", "wait 0.5");
+        Assert.Equal("1 : 2", game.App.activeWorkout.session.name);
+        AudioSource.Played.Clear();
+        game.Output.Clear();
+        game.Do("tap notifications/beginButton");
+        for (int i = 0; i < 700 && !game.Output.Contains("Workout did end"); i++) Engine.Run(0.5f);
+        Assert.Contains("Workout did end", game.Output);
+        Assert.Contains("Serenity/backgroundLoop", AudioSource.Played);
+        Assert.DoesNotContain(AudioSource.Played, clip => clip.Contains('_')); // voice cues are named exercise_cue
+        Assert.Empty(game.Exceptions());
+    }
+
+    [Fact]
     public void PauseResumeStopAndSkip()
     {
         var game = new Game(server).StartLevel1("sam@example.com", "stretch456").Do("tap notifications/beginButton", "wait 3");
@@ -134,6 +151,7 @@ public class Level1Tests
     {
         var game = new Game(server).StartLevel1().Do("turn LandscapeRight");
         Assert.Equal(ScreenOrientation.LandscapeRight, Screen.orientation);
+        Assert.StartsWith("orientation LandscapeRight", Host.Show());
         game.Do("turn LandscapeLeft");
         Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
         game.Do("key Escape");

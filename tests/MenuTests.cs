@@ -95,6 +95,19 @@ public class MenuTests
     }
 
     [Fact]
+    public void ClearingTheLastPieOfASessionStepsBackToThePreviousSessionWithItsOwnPattern()
+    {
+        var game = Open().Do("tap " + C + "level/left", "type " + C + "create/name Morning", "tap " + C + "create/create");
+        game.Do(Tap(C + "custom/edit", C + "edit/Inhale/plus", C + "edit/done", C + "level/right"));
+        game.Do("type " + C + "create/name Evening", "tap " + C + "create/create", "tap " + C + "custom/clear");
+        Assert.Equal(("Morning", "3"), (game.Text(C + "level/label"), game.Text(C + "common/inhaleCount")));
+        game.Do(Title, "wait 0.5");
+        Assert.Equal("Morning", game.App.activeWorkout.session.name);
+        Assert.Equal(new[] { "My Session", "Morning" }, WorkoutSessionLibrary.sharedManager.customSessions().Select(x => x.scratchName));
+        Assert.Empty(game.Exceptions());
+    }
+
+    [Fact]
     public void CustomSessionsComeBackOnTheNextStart()
     {
         var game = Open().Do("tap " + C + "level/left", "type " + C + "create/name Evening", "tap " + C + "create/create", Title, "wait 0.5");
@@ -227,6 +240,9 @@ public class MenuTests
         Assert.Equal("Cobra", game.Text(S + "ExerciseDetail/titleLabel"));
         Assert.StartsWith("Lie on your front", First(game, S + "ExerciseDetail"));
         Assert.True(model.IsPlaying("bhu_inhale") || model.IsPlaying("bhu_exhale"));
+        Assert.Equal(model.IsPlaying("bhu_inhale") ? "Inhale" : "Exhale", game.Text(S + "ExerciseDetail/poseLabel"));
+        game.Do("wait 2");
+        Assert.Equal(model.IsPlaying("bhu_inhale") ? "Inhale" : "Exhale", game.Text(S + "ExerciseDetail/poseLabel"));
         game.Do("tap " + S + "ExerciseDetail/close", "wait 0.5");
         Assert.True(!game.Shown(S + "ExerciseDetail") && game.Shown("notifications/menuBar/menuTitle"));
         Assert.True(model.IsPlaying("Idle"));
@@ -238,6 +254,40 @@ public class MenuTests
         game.Do(Tap(S + "easy"));
         Assert.Equal("Stock Yoga Easy", game.App.activeWorkout.session.name);
         Assert.Empty(game.Exceptions());
+    }
+
+    [Fact]
+    public void ThePoseDetailsEasyAndNormalDemonstrateTheExerciseThatTheirIndexNames()
+    {
+        const string S = "notifications/setup/", D = S + "ExerciseDetail/";
+        var game = Open("sam@example.com", "stretch456");
+        Animation model = game.Find("notifications/instructor/model").GetComponent<Animation>();
+        ExerciseDefinition[] exercises = game.Find("notifications/instructor").GetComponent<InstructorResponder>().exercises;
+        for (int pose = 0; pose < 5; pose++)
+        {
+            game.Do("tap " + S + "pose", "wait 2.5"); // the pose's own demonstration is at its exhale
+            game.Do("tap " + D + "easy");
+            Assert.True(model.IsPlaying(exercises[pose + 7].inhales[0].animName));
+            game.Do("wait 2.5", "tap " + D + "normal");
+            Assert.True(model.IsPlaying(exercises[pose].inhales[0].animName));
+            game.Do("tap " + D + "close", "wait 0.5", "tap " + S + "poseSelector/right");
+        }
+        game.Do(Tap(S + "medium"));
+        for (int pose = 0; pose < 9; pose++) game.Do(Tap(S + "pose", D + "easy", D + "normal", D + "close", S + "poseSelector/right"));
+        game.Do(Tap(S + "easy"));
+        Assert.Empty(game.Exceptions());
+    }
+
+    [Fact]
+    public void TheMediumSessionsLastPosesTakeBeginnerAndNormalAndTheServerKeepsThem()
+    {
+        const string S = "notifications/setup/";
+        var game = Open("sam@example.com", "stretch456").Do(Tap(S + "medium", S + "poseSelector/left", S + "beginner", S + "poseSelector/left", S + "beginner", S + "normal"));
+        Assert.Equal("8. Bow", game.Text(S + "poseSelector/name"));
+        var next = Open("sam@example.com", "stretch456"); // the next start fetches the modes from the server
+        Assert.Equal(new[] { 1, 1, 1, 1, 1, 1, 1, 1, 0 }, UserOptionsManager.sharedManager.exerciseModes);
+        next.Do(Tap(S + "medium", S + "poseSelector/left", S + "normal", S + "easy", S + "normal")); // the server's defaults again
+        Assert.Empty(game.Exceptions().Concat(next.Exceptions()));
     }
 
     [Fact]

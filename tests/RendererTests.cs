@@ -32,7 +32,10 @@ public class RendererTests
         var game = new Game(server).StartLevel1();
         AppSkin skin = Skin(game);
         WorkoutExercise ex = NewExercise();
-        game.Find("notifications/sessionEdit").GetComponent<SessionEditViewController>().setExercise("Mine", 1, ex);
+        GameObject editor = game.Find("notifications/sessionEdit");
+        Assert.False(editor.activeSelf); // it waits for a caller, who shows it and hands it an exercise
+        editor.SetActive(true);
+        editor.GetComponent<SessionEditViewController>().setExercise("Mine", 1, ex);
         var texture = (Texture2D)game.Find("notifications/sessionEdit/patternPie").renderer.material.mainTexture;
         string Label(string name) { return game.Text("notifications/sessionEdit/" + name + "Label"); }
         Assert.Equal(new[] { "Mine - Exercise 1", "2", "-", "3", "-", "1 minutes", "0 seconds" },

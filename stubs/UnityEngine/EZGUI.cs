@@ -73,12 +73,13 @@ public static class UIPanelManager
     public enum SHOW_MODE { BringInForward, BringInBack, DismissForward, DismissBack }
 }
 
-/// <summary>A panel: bringing it in shows it, dismissing it hides it.</summary>
+/// <summary>A panel: bringing it in shows it at its full scale, dismissing it takes it out and hides it.</summary>
 public class UIPanel : MonoBehaviour, IUIObject
 {
     public void StartTransition(UIPanelManager.SHOW_MODE mode)
     {
         bool show = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
+        if (show) transform.localScale = Vector3.one;
         gameObject.SetActiveRecursively(show);
     }
 }
