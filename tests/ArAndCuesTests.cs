@@ -60,10 +60,13 @@ public class ArAndCuesTests
     [Fact]
     public void CameraEditingMovesPointsAndStoresTheSettings()
     {
-        var game = Level1(server).Do("tap notifications/beginButton", "wait 2", "key LeftAlt down", "tap notifications/pauseButton", "key LeftAlt up");
-        Assert.Contains("pos", GUI.Drawn);
+        var game = Level1(server);
         Transform start = game.Find("camera locations/start").transform;
         Vector3 before = start.position;
+        game.Do("tap notifications/beginButton", "wait 2", "tap notifications/pauseButton", "gui pos x+", "tap notifications/resumeButton");
+        game.Do("key LeftAlt down", "tap notifications/pauseButton", "key LeftAlt up");
+        Assert.Contains("pos", GUI.Drawn);
+        Assert.Equal(before, start.position);
         Settle();
         int posts = ServerLines("/persist_custom_camera.php");
 

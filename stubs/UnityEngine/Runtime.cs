@@ -265,7 +265,7 @@ namespace UnityEngine
             Drawn = drawing;
             drawing = new List<string>();
             group = null;
-            if (pressedSeen) pressed = null;
+            pressed = null;
         }
 
         public static void Label(Rect position, string text) { drawing.Add(text); group = text; }
