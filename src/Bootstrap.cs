@@ -65,7 +65,7 @@ public class Bootstrap : MonoBehaviour {
 
                 if (organizationDict.ContainsKey("name") && (organizationDict["name"] as string) != string.Empty)
                 {
-                    typeAndOrg = "org&org=" + organizationDict["name"];
+                    typeAndOrg = "org&org=" + WWW.EscapeURL(organizationDict["name"].ToString());
                 }
             }
 
@@ -87,10 +87,11 @@ public class Bootstrap : MonoBehaviour {
                 }
 
 
-                if (timeSpentOnWWW < 2f && www.isDone && www.error == null && !www.text.Contains("<html>") && !isErrorImage(www.texture))
+                Texture2D adTexture = null;
+                if (timeSpentOnWWW < 2f && www.isDone && www.error == null && !www.text.Contains("<html>") && !isErrorImage(adTexture = www.texture))
                 {
                     remoteMessaging.SetActive(true);
-                    remoteMessaging.renderer.material.mainTexture = www.texture;
+                    remoteMessaging.renderer.material.mainTexture = adTexture;
                     PlayerPrefs.SetString("last_ad_date_" + appName, System.DateTime.UtcNow.ToString());
                 }
                 else

@@ -76,7 +76,6 @@ public class ClientServerAPI : MonoBehaviour
 			customizationsInfo_ = JsonFx.Json.JsonWriter.Serialize(tempcustomizations.GetValue(0));
 		 }
 		
-		customizationsInfo_ = JsonFx.Json.JsonWriter.Serialize(organization["customizations"]);
 		System.Array apps = (System.Array)organization["apps"];
 		appsInfo_ = JsonFx.Json.JsonWriter.Serialize (apps);
 		
@@ -142,7 +141,7 @@ public class ClientServerAPI : MonoBehaviour
 				
 				Dictionary<string,object> organization = (Dictionary<string,object>)responseDictionary["organization"];
 				
-				organizationName_ = JsonFx.Json.JsonWriter.Serialize(organization["name"]);
+				organizationName_ = organization["name"].ToString();
 				
 				System.Array tempcustomizations = (System.Array)organization["customizations"];
 				customizationsInfo_ = "{ }";
@@ -237,7 +236,7 @@ public class ClientServerAPI : MonoBehaviour
 				email_ = omg["email"].ToString();
 				PlayerPrefs.SetString("email", email_);
 				session_id_ = omg["session_id"].ToString();
-				organizationName_ = JsonFx.Json.JsonWriter.Serialize(organization["name"]);
+				organizationName_ = organization["name"].ToString();
 				
 				System.Array tempcustomizations = (System.Array)organization["customizations"];
 				customizationsInfo_ = "{ }";
@@ -282,7 +281,7 @@ public class ClientServerAPI : MonoBehaviour
 	{
 		string postedJson = "{ \"session_id\":\"" + session_id_ + "\"}";
 		
-		WWW interwebs = new WWW(logoutURL, Encoding.Unicode.GetBytes(postedJson));
+		WWW interwebs = new WWW(logoutURL, Encoding.ASCII.GetBytes(postedJson));
 		yield return interwebs;
 		
 		lastRequest_ = "logout";
@@ -291,16 +290,16 @@ public class ClientServerAPI : MonoBehaviour
 		{
 			lastRequestSuccess_ = 0;
 			error_ = "Could not connect to the server.";
-		}
-		
-		JsonReader data = new JsonReader(interwebs.text);
-		Dictionary<string,object> dict = data.Deserialize <Dictionary<string,object>>();
-		if(dict["error"].ToString().Length > 0)
-		{
-			lastRequestSuccess_ = 0;
-			error_ = dict["error"].ToString();
 		}else{
-			lastRequestSuccess_ = 1;
+			JsonReader data = new JsonReader(interwebs.text);
+			Dictionary<string,object> dict = data.Deserialize <Dictionary<string,object>>();
+			if(dict["error"].ToString().Length > 0)
+			{
+				lastRequestSuccess_ = 0;
+				error_ = dict["error"].ToString();
+			}else{
+				lastRequestSuccess_ = 1;
+			}
 		}
 		yield return 0;
 	}
@@ -368,7 +367,7 @@ public class ClientServerAPI : MonoBehaviour
 				error_ = responseDict["error"].ToString();
 				error();
 			}else{
-				PlayerPrefs.SetString(email_ + "_prefs_backpain_yoga", JsonFx.Json.JsonWriter.Serialize(responseDict["prefs"]));
+				PlayerPrefs.SetString(email_ + "_prefs_pranayama", JsonFx.Json.JsonWriter.Serialize(responseDict["prefs"]));
 				lastRequestSuccess_ = 1;
 				preferences_ = JsonFx.Json.JsonWriter.Serialize(responseDict["prefs"]);
 				success();
@@ -665,6 +664,7 @@ public class ClientServerAPI : MonoBehaviour
 					break;
 				}
 			}
+			if (yoga < 0) return null;
 			Dictionary<string, object> app = (Dictionary<string, object>)apps.GetValue(yoga);
 			
 			features = new JsonReader(JsonWriter.Serialize(app["features"]));
@@ -685,6 +685,7 @@ public class ClientServerAPI : MonoBehaviour
 					break;
 				}
 			}
+			if (yoga < 0) return null;
 			Dictionary<string, object> app = (Dictionary<string, object>)apps.GetValue(yoga);
 			
 			if (app.ContainsKey("features"))

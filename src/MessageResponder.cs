@@ -25,9 +25,9 @@ public class MessageResponder : MonoBehaviour
 			if( userInfo.ContainsKey("organization") )
 			{
 				Dictionary<string, object> org = (Dictionary<string, object>)userInfo["organization"];
-				if( org.ContainsKey("name") && org["name"] != (object)string.Empty )
+				if( org.ContainsKey("name") && (org["name"] as string) != string.Empty )
 				{
-					type = "org&org=" + org["name"] ;
+					type = "org&org=" + WWW.EscapeURL(org["name"].ToString()) ;
 				}
 			}
 			

@@ -71,16 +71,17 @@ public class ServerEventController : MonoBehaviour {
 			notifiers[0].BroadcastMessage("loadSurveyAnswers", buttonNumber , SendMessageOptions.DontRequireReceiver);
 			notifiers[0].BroadcastMessage("loadSurveyQuestion", question , SendMessageOptions.DontRequireReceiver);
 		} else {
-			applyThisFeatureFromCache("survey_question", clientScript.getFeaturesFromCache("survey_question"));
+			applyThisFeatureFromCache("survey_question", clientScript.getFeaturesFromCache(""));
 		}
 		notifiers[0].BroadcastMessage("finishStartingApplication", SendMessageOptions.DontRequireReceiver);
 	}
 
 	void applyThisFeatureFromCache (string key, JsonReader data) {
-		Dictionary<string, object> prefs = data.Deserialize<Dictionary<string, object>>();
+		Dictionary<string, object> prefs = data != null ? data.Deserialize<Dictionary<string, object>>() : null;
 		if (key == "survey_question" && data != null && prefs.ContainsKey(key) ) {
-			string question = (string) prefs["question"];
-			int buttonNumber = (int) prefs["number_of_buttons"];
+			Dictionary<string, object> surveyInfo = (Dictionary<string, object>) prefs[key];
+			string question = (string) surveyInfo["question"];
+			int buttonNumber = (int) surveyInfo["number_of_buttons"];
 			notifiers[0].BroadcastMessage("loadSurveyAnswers", buttonNumber , SendMessageOptions.DontRequireReceiver);
 			notifiers[0].BroadcastMessage("loadSurveyQuestion", question , SendMessageOptions.DontRequireReceiver);
 		} else {
@@ -249,7 +250,7 @@ public class ServerEventController : MonoBehaviour {
 
 	void sendEvents () {
 		string username = clientScript.getUsername ();
-		string newPref = "{ \"music_style\":\"" + UserOptionsManager.sharedManager.musicStyle + "\", \"bg_vol\":" + UserOptionsManager.sharedManager.backgroundVolume + ", \"fg_vol\":" + UserOptionsManager.sharedManager.foregroundVolume + ", \"chime\":" + UserOptionsManager.sharedManager.chimeBetweenExercise + ", \"voice\":" + (UserOptionsManager.sharedManager.voiceOverEnabled ? 1 : 0) + ", \"pause_duration\":" + UserOptionsManager.sharedManager.delay + ", \"breathing_difficulty\":" + UserOptionsManager.sharedManager.breathingDifficulty + ", \"pose_difficulties\":\"" + convertIntArrayToString (UserOptionsManager.sharedManager.exerciseModes) + "\"}";
+		string newPref = "{ \"music_style\":\"" + UserOptionsManager.sharedManager.musicStyle + "\", \"bg_vol\":" + UserOptionsManager.sharedManager.backgroundVolume.ToString (System.Globalization.CultureInfo.InvariantCulture) + ", \"fg_vol\":" + UserOptionsManager.sharedManager.foregroundVolume.ToString (System.Globalization.CultureInfo.InvariantCulture) + ", \"chime\":" + UserOptionsManager.sharedManager.chimeBetweenExercise + ", \"voice\":" + (UserOptionsManager.sharedManager.voiceOverEnabled ? 1 : 0) + ", \"pause_duration\":" + UserOptionsManager.sharedManager.delay + ", \"breathing_difficulty\":" + UserOptionsManager.sharedManager.breathingDifficulty + ", \"pose_difficulties\":\"" + convertIntArrayToString (UserOptionsManager.sharedManager.exerciseModes) + "\"}";
 		PlayerPrefs.SetString (username + "_pref_cache"+appName, newPref); //sets cache on current prefs
 		clientScript.yogaSetPreferences (PlayerPrefs.GetString(username + "_pref_cache"+appName), new ClientServerAPI.finishedRequest (finishedSettingPrefs), new ClientServerAPI.attemptReturnedError (errorSettingPrefs));
 	}
@@ -283,7 +284,7 @@ public class ServerEventController : MonoBehaviour {
 		string username = clientScript.getUsername ();
 		string cache = PlayerPrefs.GetString (username + "_event_cache"+appName, string.Empty);
 		string timeString = System.DateTime.Now.Year + "-" + System.DateTime.Now.Month + "-" + System.DateTime.Now.Day+ " "+ System.DateTime.Now.Hour+":"+System.DateTime.Now.Minute;
-		string userPrefString = "{ \"music_style\":\"" + UserOptionsManager.sharedManager.musicStyle + "\", \"bg_vol\":" + UserOptionsManager.sharedManager.backgroundVolume + ", \"fg_vol\":" + UserOptionsManager.sharedManager.foregroundVolume + ", \"chime\":" + UserOptionsManager.sharedManager.chimeBetweenExercise + ", \"voice\":" + (UserOptionsManager.sharedManager.voiceOverEnabled ? 1 : 0) + ", \"pause_duration\":" + UserOptionsManager.sharedManager.delay + ", \"breathing_difficulty\":" + UserOptionsManager.sharedManager.breathingDifficulty + ", \"pose_difficulties\":\"" + convertIntArrayToString (UserOptionsManager.sharedManager.exerciseModes) + "\"}";
+		string userPrefString = "{ \"music_style\":\"" + UserOptionsManager.sharedManager.musicStyle + "\", \"bg_vol\":" + UserOptionsManager.sharedManager.backgroundVolume.ToString (System.Globalization.CultureInfo.InvariantCulture) + ", \"fg_vol\":" + UserOptionsManager.sharedManager.foregroundVolume.ToString (System.Globalization.CultureInfo.InvariantCulture) + ", \"chime\":" + UserOptionsManager.sharedManager.chimeBetweenExercise + ", \"voice\":" + (UserOptionsManager.sharedManager.voiceOverEnabled ? 1 : 0) + ", \"pause_duration\":" + UserOptionsManager.sharedManager.delay + ", \"breathing_difficulty\":" + UserOptionsManager.sharedManager.breathingDifficulty + ", \"pose_difficulties\":\"" + convertIntArrayToString (UserOptionsManager.sharedManager.exerciseModes) + "\"}";
 		string startWorkoutTime = PlayerPrefs.GetString("workoutStartTime", string.Empty);
 		DateTime returnTime;
 		if (DateTime.TryParse (startWorkoutTime, out returnTime)) {
@@ -295,7 +296,7 @@ public class ServerEventController : MonoBehaviour {
 			Dictionary<string, object> dict = new Dictionary<string, object>();
 			dict["timestamp"] = timeString;
 			dict["name"] = "workoutDidEnd";
-			dict["data"] = stringWithinAString (surveyString);
+			dict["data"] = surveyString;
 			Dictionary<string, object> bigDict = new Dictionary<string, object>();
 			List<object> arrList = new List<object>();
 			arrList.Add(dict);

@@ -27,6 +27,7 @@ public class Level1Tests
         Assert.Contains(game.Output, l => l.EndsWith("/application-start"));
         Assert.Contains("\"appDidStart\",\"timestamp\"", game.ServerLog());
         Assert.Contains(game.App.instance_app_id, game.ServerLog());
+        Assert.Equal("https://health-tools.example/media/splash/demo-clinic.png", game.Find("notifications/server").GetComponent<ClientServerAPI>().getInformationFromOrganization("customizations", "splash", false));
         Assert.True(game.Shown("warningPopupMessage"));
         game.Do("tap warningPopupMessage/close");
         Assert.Null(game.Find("warningPopupMessage"));

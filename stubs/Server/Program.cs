@@ -42,13 +42,10 @@ static IResult Json(JsonObject o) // every answer starts with "error", empty on 
 }
 static IResult Error(string message) => Results.Json(new JsonObject { ["error"] = message });
 
-// The app posts JSON as the raw body (ASCII; logout as UTF-16 LE), whatever the content type says.
+// The app posts JSON as the raw ASCII body, whatever the content type says.
 static async Task<JsonObject?> Body(HttpRequest req)
 {
-    using var ms = new MemoryStream();
-    await req.Body.CopyToAsync(ms);
-    var b = ms.ToArray();
-    var text = (b.Length > 1 && (b[1] == 0 || b[0] == 0xFF && b[1] == 0xFE) ? Encoding.Unicode : Encoding.UTF8).GetString(b).Trim('\uFEFF', '\0', ' ', '\r', '\n');
+    var text = await new StreamReader(req.Body, Encoding.UTF8).ReadToEndAsync();
     try { return JsonNode.Parse(text) as JsonObject; } catch { return null; }
 }
 
