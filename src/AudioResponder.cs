@@ -42,6 +42,8 @@ public class AudioResponder : MonoBehaviour
   {
     AudioListener.volume = 1.0f;
     audioEnabled_ = true;
+    killAllBackgroundAudio();
+    queueBackgroundAudio();
   }
 
   //* -----------------------------------------------*
@@ -408,7 +410,10 @@ public class AudioResponder : MonoBehaviour
 		
 		AudioSource[] sources = gameObject.GetComponents<AudioSource>();
 		foreach(AudioSource source in sources)
+		{
 			source.Stop();
+			UnityEngine.Object.Destroy(source);
+		}
 
 		StopAllCoroutines();
 	}
@@ -495,7 +500,8 @@ public class AudioResponder : MonoBehaviour
 			{
 				AudioSource audioSource = (AudioSource)gameObject.AddComponent("AudioSource");
 				audioSource.volume = UserOptionsManager.sharedManager.foregroundVolume;
-				audioSource.PlayOneShot(endOfWorkoutClip);
+				audioSource.PlayOneShot(endOfExerciseClip);
+				UnityEngine.Object.Destroy(audioSource, endOfExerciseClip.length);
 			}
 	}
 	

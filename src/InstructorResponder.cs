@@ -158,7 +158,7 @@ public class InstructorResponder : MonoBehaviour {
 				characterModel.animation.Play(animName);
 				iTween.MoveBy(gameObject, iTween.Hash("z", 0.9f, "time", walkDuration, "easeType", iTween.EaseType.linear));
 				yield return new WaitForSeconds(1.25f);	
-			} if (currentExerciseDef_.postExerciseAnim != string.Empty) {
+			} if (currentExerciseDef_.preExerciseAnim != string.Empty) {
 				characterModel.animation[currentExerciseDef_.preExerciseAnim].speed = (float)1 * (characterModel.animation[currentExerciseDef_.preExerciseAnim].length / ((float)ex.preExerciseDuration/2));
 				characterModel.animation[currentExerciseDef_.preExerciseAnim].wrapMode = WrapMode.Once;	
 				characterModel.animation[currentExerciseDef_.preExerciseAnim].time = 0;			

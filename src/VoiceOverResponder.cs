@@ -39,13 +39,13 @@ public class VoiceOverResponder : MonoBehaviour {
   }
 
   void inhaleStepDidBegin(InhaleActivity activity) {
-    if (enableVoiceOvers && currentVoiceOverSet_ != null && currentVoiceOverSet_.inhaleClips[inhaleCount] != null)
+    if (enableVoiceOvers && currentVoiceOverSet_ != null && inhaleCount < currentVoiceOverSet_.inhaleClips.Length && currentVoiceOverSet_.inhaleClips[inhaleCount] != null)
       StartCoroutine( playClip(currentVoiceOverSet_.inhaleClips[inhaleCount]) );
     inhaleCount++;
   }
   
   void exhaleStepDidBegin(ExhaleActivity activity) {
-    if (enableVoiceOvers && currentVoiceOverSet_ != null && currentVoiceOverSet_.exhaleClips[exhaleCount] != null)
+    if (enableVoiceOvers && currentVoiceOverSet_ != null && exhaleCount < currentVoiceOverSet_.exhaleClips.Length && currentVoiceOverSet_.exhaleClips[exhaleCount] != null)
       StartCoroutine( playClip(currentVoiceOverSet_.exhaleClips[exhaleCount]) );
     exhaleCount++;
   }
@@ -73,10 +73,10 @@ public class VoiceOverResponder : MonoBehaviour {
   }
   
   void stopVoiceCueAudio() {
-    StopCoroutine("playClip");
-    if (gameObject.GetComponent("AudioSource") != null) {
-      gameObject.audio.Stop(); 
-      Destroy(gameObject.GetComponent("AudioSource"));
+    StopAllCoroutines();
+    foreach (AudioSource source in gameObject.GetComponents<AudioSource>()) {
+      source.Stop(); 
+      Destroy(source);
     }
   }
   

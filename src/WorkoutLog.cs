@@ -46,9 +46,9 @@ public class WorkoutLog : MonoBehaviour {
     Dictionary<string, object> dictionary;
     dictionary = reader.Deserialize<Dictionary<string, object>>();
     
-    // Joins the day, month and year as plain numbers with no separators or zero padding. Any other
+    // Joins the two-digit day, the two-digit month and the year with no separators. Any other
     // caller of getCurrentCount must build its date key the same way to find these entries.
-    string log_date = DateTime.Today.Day.ToString() + DateTime.Today.Month.ToString() + DateTime.Today.Year.ToString();
+    string log_date = DateTime.Today.Day.ToString("00") + DateTime.Today.Month.ToString("00") + DateTime.Today.Year.ToString();
     dictionary[log_date] = getCurrentCount(log_date, reader) + 1;
     string course = workout.session.stockId + "-" + workout.session.counts;
     dictionary[course] = getCurrentCount(course, reader) + (int)workout.duration();

@@ -123,13 +123,13 @@
 								subState_ = WorkoutProcessingSubState.begin;
 							}
 						}
-						if ( currentRep_ < activeExercise_.repetitions ) {						
+						if ( currentRep_ < activeExercise_.repetitions && activeExercise_.steps.Count > 0 ) {						
 							
 							totalElapsedTime_ += Time.deltaTime;
 							elapsedExerciseTime_ += Time.deltaTime;
 							progressNotificationData_.data = activeWorkout_;
 							progressNotificationData_.elapsedTime = totalElapsedTime_;
-							progressNotificationData_.percentExerciseComplete = elapsedExerciseTime_ / exerciseDuration_;
+							progressNotificationData_.percentExerciseComplete = elapsedExerciseTime_ / activeExercise_.duration();
 							notificationTarget.BroadcastMessage("workoutDidProgress", progressNotificationData_, SendMessageOptions.DontRequireReceiver);
 						
 							
@@ -228,7 +228,6 @@
 			bool result = true;
 			if (state_ == WorkoutProcessingState.inprocess) {
 				notificationTarget.BroadcastMessage("workoutDidPause", activeWorkout_, SendMessageOptions.DontRequireReceiver);
-				this.totalElapsedTime_ -= this.elapsedExerciseTime_;
 				state_ = WorkoutProcessingState.paused;
 			} 
 			return result;
@@ -266,6 +265,7 @@
 			bool result = false;
 			if (state_ == WorkoutProcessingState.inprocess || state_ == WorkoutProcessingState.paused) {
 				state_ = WorkoutProcessingState.stopped;
+				result = true;
 
 				subState_ = WorkoutProcessingSubState.begin;
 				GameObject.Find("Application").BroadcastMessage("workoutDidEnd", activeWorkout_, SendMessageOptions.DontRequireReceiver);

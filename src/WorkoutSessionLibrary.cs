@@ -80,9 +80,9 @@ public class WorkoutSessionLibrary {
 
 	public WorkoutSession stockYogaSession() {
 		if (!initialized_) {
-			stockYogaEasySession_ = new WorkoutSession();
 			init();
 		}
+		stockYogaEasySession_ = createStockYogaEasySession();
 		return stockYogaEasySession_;
 	}
 
@@ -99,13 +99,13 @@ public class WorkoutSessionLibrary {
 			currentExercise.Add("pauseduration", (int)session.exercises[j].pauseDuration);
 			for(int i = 0; i < session.exercises[j].steps.Count; i++) {
 				if(session.exercises[j].steps[i] is InhaleActivity)
-					currentExercise.Add("inhale", session.exercises[j].steps[i].ratio);
+					currentExercise["inhale"] = session.exercises[j].steps[i].ratio;
 				if(session.exercises[j].steps[i] is InhaleRetainActivity)
-					currentExercise.Add("inhaleretain", session.exercises[j].steps[i].ratio);
+					currentExercise["inhaleretain"] = session.exercises[j].steps[i].ratio;
 				if(session.exercises[j].steps[i] is ExhaleActivity)
-					currentExercise.Add("exhale", session.exercises[j].steps[i].ratio);
+					currentExercise["exhale"] = session.exercises[j].steps[i].ratio;
 				if(session.exercises[j].steps[i] is ExhaleRetainActivity)
-					currentExercise.Add("exhaleretain", session.exercises[j].steps[i].ratio);
+					currentExercise["exhaleretain"] = session.exercises[j].steps[i].ratio;
 			}
 			exercises.Add(currentExercise);
 		}
@@ -119,7 +119,7 @@ public class WorkoutSessionLibrary {
 		workoutSession.name = info["name"].ToString();
 		if(info.ContainsKey("scratch_name"))
 			workoutSession.scratchName = info["scratch_name"].ToString();
-		if(info.ContainsKey("stock")) {
+		if(info.ContainsKey("stock") && (bool)info["stock"]) {
 			workoutSession.isStock = true;
 			if(info.ContainsKey("stock-id"))
 				workoutSession.stockId = (int)info["stock-id"];
@@ -165,13 +165,13 @@ public class WorkoutSessionLibrary {
 				currentExercise.Add("pauseduration", (int)customSessions_[i].exercises[j].pauseDuration);
 				for(int ii = 0; ii < customSessions_[i].exercises[j].steps.Count; ii++) {
 					if(customSessions_[i].exercises[j].steps[ii] is InhaleActivity)
-						currentExercise.Add("inhale", customSessions_[i].exercises[j].steps[ii].ratio);
+						currentExercise["inhale"] = customSessions_[i].exercises[j].steps[ii].ratio;
 					if(customSessions_[i].exercises[j].steps[ii] is InhaleRetainActivity)
-						currentExercise.Add("inhaleretain", customSessions_[i].exercises[j].steps[ii].ratio);
+						currentExercise["inhaleretain"] = customSessions_[i].exercises[j].steps[ii].ratio;
 					if(customSessions_[i].exercises[j].steps[ii] is ExhaleActivity)
-						currentExercise.Add("exhale", customSessions_[i].exercises[j].steps[ii].ratio);
+						currentExercise["exhale"] = customSessions_[i].exercises[j].steps[ii].ratio;
 					if(customSessions_[i].exercises[j].steps[ii] is ExhaleRetainActivity)
-						currentExercise.Add("exhaleretain", customSessions_[i].exercises[j].steps[ii].ratio);
+						currentExercise["exhaleretain"] = customSessions_[i].exercises[j].steps[ii].ratio;
 				}
 				exercises.Add(currentExercise);
 			}

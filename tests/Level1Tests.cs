@@ -72,6 +72,9 @@ public class Level1Tests
         var game = new Game(server).StartLevel1("sam@example.com", "stretch456").Do("tap notifications/beginButton");
         Assert.True(Begun(game));
         Assert.False(game.Shown("notifications/surveyPanel"));
+        var empty = new Game(server).StartLevel1("lee@example.com", "breathe789").Do("tap notifications/beginButton"); // a survey whose question is empty
+        Assert.True(Begun(empty));
+        Assert.False(empty.Shown("notifications/surveyPanel"));
     }
 
     [Fact]
@@ -108,7 +111,7 @@ public class Level1Tests
         Assert.Contains("\"pre_survey\":2,\"post_survey\":4,\"instance_id\":\"" + game.App.instance_app_id, log);
         System.DateTime today = System.DateTime.Now;
         Assert.Contains(game.Output, l => l.EndsWith("/workout-did-end/Stock Yoga Easy"));
-        Assert.Equal(1, WorkoutLog.getCurrentCount("" + today.Day + today.Month + today.Year, WorkoutLog.getLogData()));
+        Assert.Equal(1, WorkoutLog.getCurrentCount(today.ToString("ddMMyyyy"), WorkoutLog.getLogData()));
         Assert.Empty(game.Exceptions());
     }
 
@@ -132,11 +135,16 @@ public class Level1Tests
     [Fact]
     public void PauseResumeStopAndSkip()
     {
-        var game = new Game(server).StartLevel1("sam@example.com", "stretch456").Do("tap notifications/beginButton", "wait 3");
-        game.Do("tap notifications/pauseButton", "wait 1");
+        var game = new Game(server).StartLevel1("sam@example.com", "stretch456").Do("tap notifications/beginButton", "wait 8");
+        System.TimeSpan left = System.TimeSpan.Parse("0:" + game.Text("notifications/workoutDuration"));
+        game.Do("tap notifications/pauseButton", "wait 61"); // longer than the background loop
         Assert.Equal(game.App.activeLanguage.paused, game.Text("notifications/phaseLabel"));
         Assert.Equal(WorkoutProcessingState.paused, game.WorkoutState);
-        game.Do("tap notifications/resumeButton", "wait 1");
+        AudioSource.Played.Clear();
+        game.Do("tap notifications/resumeButton");
+        Assert.True(System.TimeSpan.Parse("0:" + game.Text("notifications/workoutDuration")) <= left);
+        Assert.Contains("Serenity/backgroundLoop", AudioSource.Played);
+        game.Do("wait 1");
         Assert.Equal(WorkoutProcessingState.inprocess, game.WorkoutState);
         game.Do("tap notifications/skipNextButton", "wait 1");
         Assert.Contains(game.Output, l => l.StartsWith("Workout exercise did begin: pav"));
