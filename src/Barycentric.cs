@@ -66,7 +66,8 @@ public static class Barycentric {
 		uvwFromPoint (x0, y0, x1, y1, x2, y2, vx, vy, uvw);
 		if (uvw.u < 0.0f || uvw.u >= 1.0f ||
 		    uvw.v < 0.0f || uvw.v >= 1.0f ||
-			uvw.w < 0.0f || uvw.w >= 1.0f) {
+			uvw.w < 0.0f || uvw.w >= 1.0f ||
+			uvw.u + uvw.v + uvw.w > 1.0001f) {
 			return false;
 		}
 		return true;

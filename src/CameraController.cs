@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CameraController : MonoBehaviour
 {
@@ -588,6 +589,7 @@ public class CameraController : MonoBehaviour
 					go.transform.localRotation = clipBoard [i].transform.localRotation;
 					ed.cameras.Add (go);
 				}
+				positionIndex = Mathf.Min (positionIndex, ed.cameras.Count - 1);
 				storeCameraSettings ();
 				
 			}
@@ -603,14 +605,14 @@ public class CameraController : MonoBehaviour
 		for (i = 0; i < exerciseDefinitions.Count; i++) {
 			jsonString = jsonString + "{ \"name\":\"" + exerciseDefinitions [i].lookupName + "\", \"num_of_points\":\"" + exerciseDefinitions [i].cameras.Count + "\", \"points\":[";
 			for (j = 0; j < exerciseDefinitions [i].cameras.Count; j++) {
-				jsonString = jsonString + "{ \"order\":" + j + ", \"position\":{ \"x\":" + (exerciseDefinitions [i].cameras [j].transform.position.x) + ", \"y\":" + exerciseDefinitions [i].cameras [j].transform.position.y + ", \"z\":" + exerciseDefinitions [i].cameras [j].transform.position.z + "}, \"rotation\":{ \"x\":" + (exerciseDefinitions [i].cameras [j].transform.localEulerAngles.x) + ", \"y\":" + exerciseDefinitions [i].cameras [j].transform.localEulerAngles.y + ", \"z\":" + exerciseDefinitions [i].cameras [j].transform.localEulerAngles.z + "}";
+				jsonString = jsonString + "{ \"order\":" + j + ", \"position\":{ \"x\":" + exerciseDefinitions [i].cameras [j].transform.position.x.ToString (CultureInfo.InvariantCulture) + ", \"y\":" + exerciseDefinitions [i].cameras [j].transform.position.y.ToString (CultureInfo.InvariantCulture) + ", \"z\":" + exerciseDefinitions [i].cameras [j].transform.position.z.ToString (CultureInfo.InvariantCulture) + "}, \"rotation\":{ \"x\":" + exerciseDefinitions [i].cameras [j].transform.localEulerAngles.x.ToString (CultureInfo.InvariantCulture) + ", \"y\":" + exerciseDefinitions [i].cameras [j].transform.localEulerAngles.y.ToString (CultureInfo.InvariantCulture) + ", \"z\":" + exerciseDefinitions [i].cameras [j].transform.localEulerAngles.z.ToString (CultureInfo.InvariantCulture) + "}";
 				jsonString = jsonString + ((j + 1 >= exerciseDefinitions [i].cameras.Count) ? "}" : "}, ");
 			}
 			jsonString = jsonString + ((i + 1 >= exerciseDefinitions.Count) ? "]}" : "]}, ");
 		}
 		jsonString = jsonString + "], ";
-		jsonString = jsonString + "\"start_position\":{ \"x\":" + (start_.transform.position.x) + ", \"y\":" + start_.transform.position.y + ", \"z\":" + start_.transform.position.z + "},";
-		jsonString = jsonString + "\"start_rotation\":{ \"x\":" + start_.transform.localEulerAngles.x + ", \"y\":" + start_.transform.localEulerAngles.y + ", \"z\":" + start_.transform.localEulerAngles.z + "}";
+		jsonString = jsonString + "\"start_position\":{ \"x\":" + start_.transform.position.x.ToString (CultureInfo.InvariantCulture) + ", \"y\":" + start_.transform.position.y.ToString (CultureInfo.InvariantCulture) + ", \"z\":" + start_.transform.position.z.ToString (CultureInfo.InvariantCulture) + "},";
+		jsonString = jsonString + "\"start_rotation\":{ \"x\":" + start_.transform.localEulerAngles.x.ToString (CultureInfo.InvariantCulture) + ", \"y\":" + start_.transform.localEulerAngles.y.ToString (CultureInfo.InvariantCulture) + ", \"z\":" + start_.transform.localEulerAngles.z.ToString (CultureInfo.InvariantCulture) + "}";
 		jsonString = jsonString + "}";
 		
 		PlayerPrefs.SetString ("custom_camera_" + appName, jsonString);

@@ -370,7 +370,7 @@ public class CoursesViewController : MonoBehaviour
 			sessionList_[sessionIdx_].scratchName = level + " - " + stringWithPattern( sessionList_[sessionIdx_].exercises[0] ) + " (" + diff_.ToString() + " " + activeLanguage_.counts + ")";
 			((ApplicationController)GameObject.Find("Application").GetComponent("ApplicationController")).activeSession = sessionList_[sessionIdx_];
 		}
-		else
+		else if( sessionList_.Count > 0 )
 		{
 			for( int i = 0; i < sessionList_[sessionIdx_].exercises.Count; i++ )
 			{

@@ -80,6 +80,8 @@ public class LogViewController : MonoBehaviour {
 		
 		GameObject dayNumbersContainer = transform.FindChild("DayNumbers").gameObject;
 		GameObject dayCountsContainer = transform.FindChild("DayCounts").gameObject;
+		dayNumbersContainer.SetActiveRecursively(true);
+		dayCountsContainer.SetActiveRecursively(true);
 		
 		int ctr = 0;
 		int ctrForMonth = 0;
@@ -155,7 +157,7 @@ public class LogViewController : MonoBehaviour {
 	private int getDurationForExerciseAndCount(JsonReader log, int ex, int count)
 	{
 		int ret = 0;
-		Dictionary<string,object> dict = log.Deserialize<Dictionary<string,object>>();
+		Dictionary<string,object> dict = WorkoutLog.getLogData().Deserialize<Dictionary<string,object>>();
 		try
 		{
 			ret = (int)dict[ex+"-"+count];

@@ -114,7 +114,7 @@ public class MusicViewController : MonoBehaviour
 				idx = i;
 			}
 		}
-		return idx;
+		return idx < 0 ? 0 : idx;
 	}
 
 	int soundPackIndexFromName(string nm) {

@@ -162,7 +162,7 @@ public class SessionEditViewController : MonoBehaviour {
 		}
 		
 		Debug.Log("indexForStringInList:" + str + " - " + ret);
-		return ret;
+		return ret < 0 ? 0 : ret;
 	}
 	
 	private void updatePatternPie() {

@@ -20,11 +20,13 @@ public class SessionsViewController : MonoBehaviour {
 	
 	public void workoutDidSelectLeftButton() {
 		workoutIdx_ = ((workoutIdx_ - 1) < 0 ? 0 : workoutIdx_ - 1);
-		workoutLabel.Text = workouts_[workoutIdx_].session.name;
+		if (workouts_.Count > 0)
+			workoutLabel.Text = workouts_[workoutIdx_].session.name;
 	}
 	
 	public void workoutDidSelectRightButton() {
 		workoutIdx_ = ((workoutIdx_ + 1) > (workouts_.Count - 1) ? (workouts_.Count - 1) : workoutIdx_ + 1);
-		workoutLabel.Text = workouts_[workoutIdx_].session.name;
+		if (workouts_.Count > 0)
+			workoutLabel.Text = workouts_[workoutIdx_].session.name;
 	}
 }

@@ -279,8 +279,8 @@ public class SetupViewController : MonoBehaviour {
 
 	private void normalWasHitDetail() {
 		if (isEasy) {
-			easySpriteTextDetail.renderer.material.color =  new Color(easySpriteTextDetail.renderer.material.color.r, easySpriteTextDetail.renderer.material.color.b, easySpriteTextDetail.renderer.material.color.g, 0.3F);
-			normalSpriteTextDetail.renderer.material.color =  new Color(normalSpriteTextDetail.renderer.material.color.r, normalSpriteTextDetail.renderer.material.color.b, normalSpriteTextDetail.renderer.material.color.g, 1.0F);
+			easySpriteTextDetail.renderer.material.color =  new Color(easySpriteTextDetail.renderer.material.color.r, easySpriteTextDetail.renderer.material.color.g, easySpriteTextDetail.renderer.material.color.b, 0.3F);
+			normalSpriteTextDetail.renderer.material.color =  new Color(normalSpriteTextDetail.renderer.material.color.r, normalSpriteTextDetail.renderer.material.color.g, normalSpriteTextDetail.renderer.material.color.b, 1.0F);
 			isEasy = false;
 			
 			((ApplicationController)GameObject.Find("Application").GetComponent("ApplicationController")).detailDifficultyWasChange(currentPoseIndex_);
@@ -289,8 +289,8 @@ public class SetupViewController : MonoBehaviour {
 	
 	private void easyWasHitDetail() {
 		if (!isEasy) {
-			easySpriteTextDetail.renderer.material.color =  new Color(easySpriteTextDetail.renderer.material.color.r, easySpriteTextDetail.renderer.material.color.b, easySpriteTextDetail.renderer.material.color.g, 1.0F);
-			normalSpriteTextDetail.renderer.material.color =  new Color(normalSpriteTextDetail.renderer.material.color.r, normalSpriteTextDetail.renderer.material.color.b, normalSpriteTextDetail.renderer.material.color.g, 0.3F);
+			easySpriteTextDetail.renderer.material.color =  new Color(easySpriteTextDetail.renderer.material.color.r, easySpriteTextDetail.renderer.material.color.g, easySpriteTextDetail.renderer.material.color.b, 1.0F);
+			normalSpriteTextDetail.renderer.material.color =  new Color(normalSpriteTextDetail.renderer.material.color.r, normalSpriteTextDetail.renderer.material.color.g, normalSpriteTextDetail.renderer.material.color.b, 0.3F);
 			isEasy = true;
 		
 			((ApplicationController)GameObject.Find("Application").GetComponent("ApplicationController")).detailDifficultyWasChange(currentPoseIndex_ + 7);

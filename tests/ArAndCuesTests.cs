@@ -70,7 +70,10 @@ public class ArAndCuesTests
         Settle();
         int posts = ServerLines("/persist_custom_camera.php");
 
-        game.Do("gui pos x+", "gui rot y+");
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a device whose decimal separator is a comma
+        try { game.Do("gui pos x+", "gui rot y+"); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Equal(before.x + 0.005f, start.position.x, 4);
         Assert.NotEqual(0f, start.localEulerAngles.x);
         Assert.Contains("\"start_position\":{ \"x\":0.005", PlayerPrefs.GetString("custom_camera_backpain_yoga"));
@@ -90,6 +93,8 @@ public class ArAndCuesTests
         game.Do("gui paste");
         Assert.Equal(points + 1, ust.cameras.Count);
         Assert.Contains("\"num_of_points\":\"" + (points + 1) + "\"", PlayerPrefs.GetString("custom_camera_backpain_yoga"));
+        game.Do("gui copy", "gui add a position", "gui paste"); // the added position is selected; the clipboard holds one fewer
+        Assert.Equal(points + 1, ust.cameras.Count);
         Settle();
         Assert.True(ServerLines("/persist_custom_camera.php") > posts);
         Assert.Empty(game.Exceptions());

@@ -105,6 +105,9 @@ public class MenuTests
         Assert.Equal("Morning", game.App.activeWorkout.session.name);
         Assert.Equal(new[] { "My Session", "Morning" }, WorkoutSessionLibrary.sharedManager.customSessions().Select(x => x.scratchName));
         Assert.Empty(game.Exceptions());
+        var none = Open().Do(Tap(C + "level/left", C + "level/left", C + "custom/clear", C + "level/right")).Do(Title, "wait 0.5"); // no custom session left, the menu closed on the add card
+        Assert.Empty(WorkoutSessionLibrary.sharedManager.customSessions());
+        Assert.Empty(none.Exceptions());
     }
 
     [Fact]
@@ -168,11 +171,15 @@ public class MenuTests
     {
         var game = Open().Do(Title, "wait 0.5"); // closing the menu makes Beginner 1 : 2 at 2 counts the active session
         WorkoutLog.logWorkout(game.App.activeWorkout); // what ExerciseLoggerResponder does when a workout ends
+        WorkoutSession second = WorkoutSessionLibrary.sharedManager.stockBeginnerSessions()[1];
+        second.counts = 2;
+        WorkoutLog.logWorkout(WorkoutManager.sharedManager.createWorkout(second, new WorkoutOptions()));
         game.Do(Title, "wait 0.5", "tap " + M + "logButton");
         Renderer lotus = game.Find(M + "log/lotuses/00").GetComponent<Renderer>();
         Assert.True(lotus.enabled);
         Assert.Equal("lotus0", lotus.material.name);
         Assert.False(game.Find(M + "log/lotuses/01").GetComponent<Renderer>().enabled);
+        Assert.True(game.Find(M + "log/lotuses/10").GetComponent<Renderer>().enabled);
         game.Do(Tap(M + "log/reset"));
         Assert.False(lotus.enabled);
         Assert.Equal("{ }", PlayerPrefs.GetString("log"));
@@ -190,7 +197,7 @@ public class MenuTests
         WorkoutLog.logWorkout(workout);
         var log = WorkoutLog.getLogData().Deserialize<Dictionary<string, object>>();
         Assert.Equal(2 * (int)workout.duration(), log["11-3"]);
-        Assert.Equal(2, log["" + DateTime.Today.Day + DateTime.Today.Month + DateTime.Today.Year]);
+        Assert.Equal(2, log[DateTime.Today.ToString("ddMMyyyy")]);
     }
 
     [Fact]
@@ -203,6 +210,9 @@ public class MenuTests
             game.Do(Tap(M + "log/month/left"));
             Assert.True(game.Shown(M + "log/errorText") && !game.Shown(M + "log/DayCounts"));
             Assert.Equal("Please log in to see your practice log.", game.Text(M + "log/errorText"));
+            Engine.ServerUrl = server.Url;
+            Assert.True(game.Do(Tap(M + "log/month/right")).Shown(M + "log/DayCounts")); // the next request gets through
+            Engine.ServerUrl = "http://127.0.0.1:1";
             game.Do(Tap(M + "infoButton", M + "info/blogTab"));
         }
         finally { Engine.ServerUrl = server.Url; }

@@ -56,6 +56,9 @@ public class RendererTests
         game.Do("tap notifications/sessionEdit/exhaleRetainRight");
         Assert.Equal(3, ex.steps.Count);
         Assert.Equal(0f, Shares(texture, skin.dialExhaleRetainColor)[0]);
+        WorkoutExercise odd = WorkoutSessionLibrary.sharedManager.sessionWithHash(iTween.Hash("name", "", "inhale", 1, "inhaleretain", 13, "exhale", 2)).exercises[0];
+        editor.GetComponent<SessionEditViewController>().setExercise("Mine", 2, odd); // ratios that the editor's choices lack
+        Assert.Equal("Mine - Exercise 2", Label("session"));
         Assert.Empty(game.Exceptions());
     }
 

@@ -18,18 +18,20 @@ namespace JsonFx.Json
 			CommentHandling = JsonCommentHandling.Skip,
 		};
 
-		private readonly string text;
+		private string text;
 
 		public JsonReader(string input)
 		{
 			text = input;
 		}
 
-		// Unlike the original, the reader keeps its text, so Deserialize can be called on the same
-		// reader more than once (LogViewController.updateVisual does this) and gives the same result.
+		// As in the original, Deserialize reads the reader's input to its end: a second call on the
+		// same reader finds nothing left and gives null.
 		public T Deserialize<T>()
 		{
-			return Coerce<T>(Read(text));
+			string input = text;
+			text = null;
+			return Coerce<T>(Read(input));
 		}
 
 		public static T Deserialize<T>(string value)
