@@ -70,10 +70,7 @@ public class ArAndCuesTests
         Settle();
         int posts = ServerLines("/persist_custom_camera.php");
 
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a device whose decimal separator is a comma
-        try { game.Do("gui pos x+", "gui rot y+"); }
-        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        game.DoWithDecimalComma("gui pos x+", "gui rot y+");
         Assert.Equal(before.x + 0.005f, start.position.x, 4);
         Assert.NotEqual(0f, start.localEulerAngles.x);
         Assert.Contains("\"start_position\":{ \"x\":0.005", PlayerPrefs.GetString("custom_camera_backpain_yoga"));

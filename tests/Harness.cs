@@ -88,6 +88,15 @@ public sealed class Game
         return this;
     }
 
+    /// <summary>Types the commands as on a device whose decimal separator is a comma (de-DE).</summary>
+    public Game DoWithDecimalComma(params string[] commands)
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { return Do(commands); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
     public Game LogIn(string email = "demo@example.com", string password = "yoga123")
     {
         return Do("type loginPanel/usernameField " + email, "type loginPanel/passwordField " + password, "tap loginPanel/loginButton");

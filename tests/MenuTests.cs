@@ -125,10 +125,7 @@ public class MenuTests
     {
         const string S = M + "music/";
         var game = Open("sam@example.com", "stretch456").Do(Tap(C + "level/right", C + "level/right", C + "level/right", M + "musicButton"));
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a device whose decimal separator is a comma
-        try { game.Do(Tap(S + "style/right", S + "delay/right", S + "foregroundVolume/left", S + "backgroundVolume/left", S + "chimeBetween", S + "chimeAtEnd", S + "voiceCues")); }
-        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        game.DoWithDecimalComma(Tap(S + "style/right", S + "delay/right", S + "foregroundVolume/left", S + "backgroundVolume/left", S + "chimeBetween", S + "chimeAtEnd", S + "voiceCues"));
         Assert.Equal(new[] { "Harmony", "6 sec" }, new[] { "style/value", "delay/value" }.Select(p => game.Text(S + p)));
         Assert.Equal("Stock Yoga Easy", game.App.activeWorkout.session.name); // a delay change rebuilds the session from the breathing difficulty
         game.Do(Tap(S + "language/right"));
