@@ -16,7 +16,6 @@ public class AudioTheme
 	}
 	
 	public static AudioTheme themeFromName (string name) {
-		AudioTheme t = null;
 		return new AudioTheme() { themeName = name };
 	}
 }

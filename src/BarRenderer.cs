@@ -97,8 +97,8 @@ public class BarRenderer {
 				Line line = new Line();
 				line.a.y = thickness_;
 				line.b.y = thickness_;
-				line.a.x = Mathf.RoundToInt(percentageComplete_ * (float)texture_.width);
-				line.b.x = Mathf.RoundToInt(percentage * (float)texture_.width);
+				line.a.x = Mathf.RoundToInt(percentageComplete_ * texture_.width);
+				line.b.x = Mathf.RoundToInt(percentage * texture_.width);
 				BresenhamLine.drawLineOnTexture(texture_,
 			    	                          line,
 			        	                      Helper.colorForActivity (skin_, curStep),
@@ -130,7 +130,7 @@ public class BarRenderer {
 			clearTexture();
 			int textureWidth = Mathf.RoundToInt(texture_.width * scaleFactor_);
 			int xOffset = (scaleFactor_ < 1.0f)
-										? Mathf.RoundToInt((float)((texture_.width - textureWidth)/2))
+										? Mathf.RoundToInt((texture_.width - textureWidth)/2)
 										: 0;
 		
 			Line line = new Line();

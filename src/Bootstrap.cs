@@ -150,7 +150,7 @@ public class Bootstrap : MonoBehaviour {
 
     public static bool isErrorImage(Texture tex)
     {
-        return (bool)tex && tex.name == string.Empty && tex.height == 8 && tex.width == 8;
+        return tex && tex.name == string.Empty && tex.height == 8 && tex.width == 8;
     }
 
     public void didSelectSplash() {

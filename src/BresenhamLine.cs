@@ -34,7 +34,7 @@ public static class BresenhamLine {
 			if ( dx == 0 && dy == 0) {
 				width = 1;
 			} else {
-				double cosLine = Mathf.Cos(Mathf.Atan2( (float) dy, (float) dx ));
+				double cosLine = Mathf.Cos(Mathf.Atan2( dy, dx ));
 				if (cosLine != 0.0) {
 					width =(int) ((float)thick/cosLine);
 				} else {
@@ -118,7 +118,7 @@ public static class BresenhamLine {
 		} else {
 			//the dy > dx case
 	
-			double sinLine = Mathf.Sin(Mathf.Atan2( (float) dy, (float) dx ));
+			double sinLine = Mathf.Sin(Mathf.Atan2( dy, dx ));
 			if (sinLine != 0.0) {
 				width =(int) ((float)thick/sinLine);
 			} else {

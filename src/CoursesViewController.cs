@@ -536,7 +536,7 @@ public class CoursesViewController : MonoBehaviour
 		
 		if( levelIdx_ < 3 )
 		{
-			durationLabel.Text = durations_[durationIdx_].ToString() + " min" + ((int.Parse(durations_[durationIdx_])>1)?"s":string.Empty);
+			durationLabel.Text = durations_[durationIdx_] + " min" + ((int.Parse(durations_[durationIdx_])>1)?"s":string.Empty);
 			
 			int ratio = stepRatioByType(sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhale");
 			stockInhaleCountLabel.Text = ratio == -1 ? "-" : (ratio*diff_).ToString();
@@ -575,10 +575,10 @@ public class CoursesViewController : MonoBehaviour
 			customExhaleRetainCountLabel.Text = ratio == -1 ? "-" : ratio.ToString();
 			
 			int durIdx = indexForStringInList(sessionList_[sessionIdx_].exercises[exerciseIdx_].selectedDuration.ToString(), customDurations_);
-			customDurationLabel.Text = customDurations_[durIdx].ToString() + " min" + ((int.Parse(customDurations_[durIdx])>1)?"s":string.Empty);
+			customDurationLabel.Text = customDurations_[durIdx] + " min" + ((int.Parse(customDurations_[durIdx])>1)?"s":string.Empty);
 			
 			int pauseIdx = indexForStringInList(sessionList_[sessionIdx_].exercises[exerciseIdx_].pauseDuration.ToString(), customPauseDurations_);
-			customPauseLabel.Text = customPauseDurations_[pauseIdx].ToString() + " sec";
+			customPauseLabel.Text = customPauseDurations_[pauseIdx] + " sec";
 			
 			enableUIButtonAtGameObject( pieLeftArrow, exerciseIdx_ > 0 );
 			enableUIButtonAtGameObject( pieRightArrow, exerciseIdx_ < 5 );

@@ -159,7 +159,7 @@ public class InstructorResponder : MonoBehaviour {
 				iTween.MoveBy(gameObject, iTween.Hash("z", 0.9f, "time", walkDuration, "easeType", iTween.EaseType.linear));
 				yield return new WaitForSeconds(1.25f);	
 			} if (currentExerciseDef_.preExerciseAnim != string.Empty) {
-				characterModel.animation[currentExerciseDef_.preExerciseAnim].speed = (float)1 * (characterModel.animation[currentExerciseDef_.preExerciseAnim].length / ((float)ex.preExerciseDuration/2));
+				characterModel.animation[currentExerciseDef_.preExerciseAnim].speed = (float)1 * (characterModel.animation[currentExerciseDef_.preExerciseAnim].length / (ex.preExerciseDuration/2));
 				characterModel.animation[currentExerciseDef_.preExerciseAnim].wrapMode = WrapMode.Once;	
 				characterModel.animation[currentExerciseDef_.preExerciseAnim].time = 0;			
 				characterModel.animation.Play(currentExerciseDef_.preExerciseAnim);
@@ -198,7 +198,7 @@ public class InstructorResponder : MonoBehaviour {
 			if (currentExerciseDef_.postExerciseAnim != string.Empty) {
 				int dir = currentExerciseDef_.postAnimDirection;
 				
-				characterModel.animation[currentExerciseDef_.postExerciseAnim].speed = (float)dir * (characterModel.animation[currentExerciseDef_.postExerciseAnim].length / ((float)ex.postExerciseDuration/2));
+				characterModel.animation[currentExerciseDef_.postExerciseAnim].speed = (float)dir * (characterModel.animation[currentExerciseDef_.postExerciseAnim].length / (ex.postExerciseDuration/2));
 				characterModel.animation[currentExerciseDef_.postExerciseAnim].wrapMode = WrapMode.Once;	
 				
 				if (dir == 1) {

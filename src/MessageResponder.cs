@@ -9,7 +9,6 @@ public class MessageResponder : MonoBehaviour
 	{
 		
 
-		System.DateTime now = System.DateTime.UtcNow;
 		
 		
 		

@@ -5,14 +5,14 @@ public class OpenArButtonResponder : MonoBehaviour {
 	
 	void enterArButtonHit()
 	{
-		((MeshRenderer)GetComponent<MeshRenderer>()).enabled = false;
-		((BoxCollider)GetComponent<BoxCollider>()).enabled = false;
+		GetComponent<MeshRenderer>().enabled = false;
+		GetComponent<BoxCollider>().enabled = false;
 	}
 	
 	void exitARButtonHit()
 	{
-		((MeshRenderer)GetComponent<MeshRenderer>()).enabled = true;
-		((BoxCollider)GetComponent<BoxCollider>()).enabled = true;
+		GetComponent<MeshRenderer>().enabled = true;
+		GetComponent<BoxCollider>().enabled = true;
 	}
 
 	private void menuWillAppear()

@@ -176,27 +176,23 @@ public class SessionEditViewController : MonoBehaviour {
 			
 			if (type == "inhale") {
 				if (activeExercise_.steps[j] is InhaleActivity) {
-					int ret = ratio;
-					activeExercise_.steps[j].ratio = ret;
-					idx = ret;
+					activeExercise_.steps[j].ratio = ratio;
+					idx = ratio;
 				}
 			} else if (type == "inhaleretain") {
 				if (activeExercise_.steps[j] is InhaleRetainActivity) {
-					int ret = ratio;
-					activeExercise_.steps[j].ratio = ret;
-					idx = ret;
+					activeExercise_.steps[j].ratio = ratio;
+					idx = ratio;
 				}
 			} else if (type == "exhale") {
 				if (activeExercise_.steps[j] is ExhaleActivity) {
-					int ret = ratio;
-					activeExercise_.steps[j].ratio = ret;
-					idx = ret;
+					activeExercise_.steps[j].ratio = ratio;
+					idx = ratio;
 				}
 			} else if (type == "exhaleretain") {
 				if (activeExercise_.steps[j] is ExhaleRetainActivity) {
-					int ret = ratio;
-					activeExercise_.steps[j].ratio = ret;
-					idx = ret;
+					activeExercise_.steps[j].ratio = ratio;
+					idx = ratio;
 				}
 			}
 			
@@ -280,8 +276,8 @@ public class SessionEditViewController : MonoBehaviour {
 	private void updateUI() {
 		sessionLabel.Text 				= sessionName_ + " - Exercise " + exerciseNum_;
 		
-		durationLabel.Text 				= durations_[durationIdx_].ToString() + " minutes";
-		pauseDurationLabel.Text 			= pauseDurations_[pauseIdx_].ToString() + " seconds";
+		durationLabel.Text 				= durations_[durationIdx_] + " minutes";
+		pauseDurationLabel.Text 			= pauseDurations_[pauseIdx_] + " seconds";
 		
 		inhaleCountLabel.Text 			= inhaleCounts_[inhaleIdx_];	
 		inhaleRetainCountLabel.Text		= inhaleRetainCounts_[inhaleRetainIdx_];	
