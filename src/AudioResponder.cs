@@ -118,8 +118,8 @@ public class AudioResponder : MonoBehaviour
           "outpoint", step.duration <= 5.0 ? 1.0f : 2.0f,
           "vol", 1.0f));
       looptime = step.duration - (step.duration <= 5.0 ? 1.25f : 2.25f) * 2;
-      int s = (int)(looptime / 1.25f);
-      for (int i = 0; i < s; i++)
+      int loopCount = (int)(looptime / 1.25f);
+      for (int i = 0; i < loopCount; i++)
       {
         samples.Add(iTween.Hash(
             "clip", clipForStepType(step, "loop"),
@@ -276,41 +276,41 @@ public class AudioResponder : MonoBehaviour
   }
 
   //* -----------------------------------------------*
-  private IEnumerator playClip(Hashtable clip)
+  private IEnumerator playClip(Hashtable sample)
   {
     if (audioEnabled_)
     {
 
-      float vol = (float)clip["vol"];
+      float vol = (float)sample["vol"];
 
       float inVol = 0;
       float outVol = 0;
 
-      if (clip.ContainsKey("invol"))
-        inVol = (float)clip["invol"];
+      if (sample.ContainsKey("invol"))
+        inVol = (float)sample["invol"];
 
-      if (clip.ContainsKey("outvol"))
-        outVol = (float)clip["outvol"];
+      if (sample.ContainsKey("outvol"))
+        outVol = (float)sample["outvol"];
 
-      string fadeStyle = (string)clip["fadestyle"];
+      string fadeStyle = (string)sample["fadestyle"];
       float fadeDuration = 0;
-      if (clip.ContainsKey("fadeduration"))
-        fadeDuration = (float)clip["fadeduration"];
+      if (sample.ContainsKey("fadeduration"))
+        fadeDuration = (float)sample["fadeduration"];
 
       float outPoint = 0;
-      if (clip.ContainsKey("outpoint"))
-        outPoint = (float)clip["outpoint"];
+      if (sample.ContainsKey("outpoint"))
+        outPoint = (float)sample["outpoint"];
 
       float playTime = 0;
       							
-      AudioSource source = (AudioSource)clip["source"];
+      AudioSource source = (AudioSource)sample["source"];
 	  source.playOnAwake = false;
       source.priority = 0;
       source.pan = 0.0f;
-      source.clip = (AudioClip)clip["clip"];
+      source.clip = (AudioClip)sample["clip"];
       
-      if (clip.ContainsKey("tag"))
-        source.tag = (string)clip["tag"];
+      if (sample.ContainsKey("tag"))
+        source.tag = (string)sample["tag"];
       else
         source.tag = "foreground-music";
 

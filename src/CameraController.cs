@@ -468,13 +468,13 @@ public class CameraController : MonoBehaviour
 				storeCameraSettings ();
 			}
 		
-			string[] s = {"start/end"};
+			string[] startButtons = {"start/end"};
 			startButtonIndex = GUI.SelectionGrid (new Rect (
 				25.0f,
 				65.0f,
 				150.0f,
 				300.0f
-			), startButtonIndex, s, 1);
+			), startButtonIndex, startButtons, 1);
 			if (startButtonIndex != -1) {
 				positionIndex = -1;
 			}

@@ -705,13 +705,13 @@ public class ClientServerAPI : MonoBehaviour
 	
 	private IEnumerator sendCameraSettingsCoroutine(string data)
 	{
-		WWWForm reqInfoLogin = new WWWForm();
+		WWWForm cameraSettingsForm = new WWWForm();
 		
-		reqInfoLogin.AddField("app", app_name);
-		reqInfoLogin.AddField("data", data);
+		cameraSettingsForm.AddField("app", app_name);
+		cameraSettingsForm.AddField("data", data);
 		
 		
-		WWW interwebs = new WWW(sendCameraSettingsURL, reqInfoLogin);
+		WWW interwebs = new WWW(sendCameraSettingsURL, cameraSettingsForm);
 		yield return interwebs;
 	}
 	

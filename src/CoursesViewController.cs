@@ -402,27 +402,27 @@ public class CoursesViewController : MonoBehaviour
 
 	private int stepRatioByType( WorkoutExercise ex, string type )
 	{
-		int retIdx = -1;
-		for( int i = 0; i < ex.steps.Count && retIdx == -1; i++ )
+		int retRatio = -1;
+		for( int i = 0; i < ex.steps.Count && retRatio == -1; i++ )
 		{
 			if( type == "inhale" && ex.steps[i] is InhaleActivity )
 			{
-				retIdx = ex.steps[i].ratio;
+				retRatio = ex.steps[i].ratio;
 			}
 			else if( type == "inhaleretain" && ex.steps[i] is InhaleRetainActivity )
 			{
-				retIdx = ex.steps[i].ratio;
+				retRatio = ex.steps[i].ratio;
 			}
 			else if( type == "exhale" && ex.steps[i] is ExhaleActivity )
 			{
-				retIdx = ex.steps[i].ratio;
+				retRatio = ex.steps[i].ratio;
 			}
 			else if( type == "exhaleretain" && ex.steps[i] is ExhaleRetainActivity )
 			{
-				retIdx = ex.steps[i].ratio;
+				retRatio = ex.steps[i].ratio;
 			}
 		}
-		return retIdx;
+		return retRatio;
 	}
 	
 	private int indexForStringInList( string str, List<string> lst )
@@ -906,18 +906,18 @@ public class CoursesViewController : MonoBehaviour
 	private void didSelectCustomInhalePlus()
 	{
 		int idx = stepIndexByType( sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhale" );
-		int retainIdx = indexForStringInList( sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio.ToString(), inhaleCounts_ );
-		retainIdx = (retainIdx + 1) > (inhaleCounts_.Count - 1) ? (inhaleCounts_.Count - 1) : retainIdx + 1;
-		sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio = int.Parse( inhaleCounts_[retainIdx] );
+		int countIdx = indexForStringInList( sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio.ToString(), inhaleCounts_ );
+		countIdx = (countIdx + 1) > (inhaleCounts_.Count - 1) ? (inhaleCounts_.Count - 1) : countIdx + 1;
+		sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio = int.Parse( inhaleCounts_[countIdx] );
 		StartCoroutine(updateVisuals( UpdateVisualsDescriptor.pie ));
 	}
 	
 	private void didSelectCustomInhaleMinus()
 	{
 		int idx = stepIndexByType( sessionList_[sessionIdx_].exercises[exerciseIdx_], "inhale" );
-		int retainIdx = indexForStringInList( sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio.ToString(), inhaleCounts_ );
-		retainIdx = (retainIdx - 1) < 0 ? 0 : retainIdx - 1;
-		sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio = int.Parse( inhaleCounts_[retainIdx] );
+		int countIdx = indexForStringInList( sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio.ToString(), inhaleCounts_ );
+		countIdx = (countIdx - 1) < 0 ? 0 : countIdx - 1;
+		sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio = int.Parse( inhaleCounts_[countIdx] );
 		StartCoroutine(updateVisuals( UpdateVisualsDescriptor.pie ));
 	}
 	
@@ -974,18 +974,18 @@ public class CoursesViewController : MonoBehaviour
 	private void didSelectCustomExhalePlus()
 	{
 		int idx = stepIndexByType( sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhale" );
-		int retainIdx = indexForStringInList( sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio.ToString(), exhaleCounts_ );
-		retainIdx = (retainIdx + 1) > (inhaleCounts_.Count - 1) ? (inhaleCounts_.Count - 1) : retainIdx + 1;
-		sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio = int.Parse( exhaleCounts_[retainIdx] );
+		int countIdx = indexForStringInList( sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio.ToString(), exhaleCounts_ );
+		countIdx = (countIdx + 1) > (inhaleCounts_.Count - 1) ? (inhaleCounts_.Count - 1) : countIdx + 1;
+		sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio = int.Parse( exhaleCounts_[countIdx] );
 		StartCoroutine(updateVisuals( UpdateVisualsDescriptor.pie ));
 	}
 	
 	private void didSelectCustomExhaleMinus()
 	{
 		int idx = stepIndexByType( sessionList_[sessionIdx_].exercises[exerciseIdx_], "exhale" );
-		int retainIdx = indexForStringInList( sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio.ToString(), exhaleCounts_ );
-		retainIdx = (retainIdx - 1) < 0 ? 0 : retainIdx - 1;
-		sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio = int.Parse( exhaleCounts_[retainIdx] );
+		int countIdx = indexForStringInList( sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio.ToString(), exhaleCounts_ );
+		countIdx = (countIdx - 1) < 0 ? 0 : countIdx - 1;
+		sessionList_[sessionIdx_].exercises[exerciseIdx_].steps[idx].ratio = int.Parse( exhaleCounts_[countIdx] );
 		StartCoroutine(updateVisuals( UpdateVisualsDescriptor.pie ));
 	}
 	

@@ -51,12 +51,12 @@ public class InfoViewController : MonoBehaviour {
 	
 	public void FixedUpdate() {
 		if (activePanel_ != null) {
-			UIButton downButton = activePanel_.transform.FindChild("scrollUpButton").GetComponent<UIButton>();
-			UIButton upButton = activePanel_.transform.FindChild("scrollDownButton").GetComponent<UIButton>();
+			UIButton upButton = activePanel_.transform.FindChild("scrollUpButton").GetComponent<UIButton>();
+			UIButton downButton = activePanel_.transform.FindChild("scrollDownButton").GetComponent<UIButton>();
 			UIScrollList scroller = activePanel_.transform.FindChild("TextScroller").GetComponent<UIScrollList>();
 			
-			Color upButtonColor = downButton.renderer.material.color;
-			Color downButtonColor = upButton.renderer.material.color;
+			Color upButtonColor = upButton.renderer.material.color;
+			Color downButtonColor = downButton.renderer.material.color;
 			
 			if (scroller.ScrollPosition <= 0) {
 				upButtonColor.a = 0.2f;
@@ -73,8 +73,8 @@ public class InfoViewController : MonoBehaviour {
 				downButtonColor.a = 0.2f;
 			}
 			
-			downButton.SetColor(upButtonColor);
-			upButton.SetColor(downButtonColor);
+			upButton.SetColor(upButtonColor);
+			downButton.SetColor(downButtonColor);
 		}
 	}	
 	

@@ -42,9 +42,9 @@ public class PhaseDurationResponder : MonoBehaviour
 
 	void hide(bool b)
 	{
-		Component[] ar = gameObject.GetComponentsInChildren(typeof(Renderer));
-		for (int i = 0; i < ar.Length; ++i) {
-			((Renderer)ar[i]).enabled = !b;
+		Component[] renderers = gameObject.GetComponentsInChildren(typeof(Renderer));
+		for (int i = 0; i < renderers.Length; ++i) {
+			((Renderer)renderers[i]).enabled = !b;
 		}
 	}
 }

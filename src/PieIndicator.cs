@@ -351,8 +351,8 @@ public class PieIndicator {
   /// neighbouring line ends are about 0.5 pixels apart.
   /// </summary>
   public void fillArcByLine(float startRadians, float stopRadians, Color color) {
-    for (float percentage = -startRadians; percentage <= -stopRadians && percentage <= TWO_PI; percentage += 0.001f) {
-      BresenhamLine.drawLineOnTexture(texture_, makeLine(-percentage / TWO_PI), color, 4);
+    for (float angle = -startRadians; angle <= -stopRadians && angle <= TWO_PI; angle += 0.001f) {
+      BresenhamLine.drawLineOnTexture(texture_, makeLine(-angle / TWO_PI), color, 4);
     }
     
     texture_.Apply();

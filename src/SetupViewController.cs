@@ -214,14 +214,14 @@ public class SetupViewController : MonoBehaviour {
 		List<ExerciseDefinition> exDefinitions = new List<ExerciseDefinition>(GameObject.Find("Exercises").GetComponentsInChildren<ExerciseDefinition>());
 		
 		for (int j = 0; j < exercises.Count; j++) {
-			string lookField = exercises[j].name;
+			string baseName = exercises[j].name;
 			
-			if (lookField.StartsWith("adv_") || lookField.StartsWith("beg_")) {
-				lookField = lookField.Remove(0, 4);
+			if (baseName.StartsWith("adv_") || baseName.StartsWith("beg_")) {
+				baseName = baseName.Remove(0, 4);
 			}
 			
 			for (int k = 0; k < exDefinitions.Count; k++) {
-				if (exDefinitions[k].lookupName.Contains(lookField)) {
+				if (exDefinitions[k].lookupName.Contains(baseName)) {
 					currentSpriteFrames.Add(exDefinitions[k].spriteFrameIndex);
 					break;
 				}
@@ -361,9 +361,9 @@ public class SetupViewController : MonoBehaviour {
 	
 	private void populateScrollListWithString(UIScrollList list, string text, int charsPerLine) {
 		string line = string.Empty;
-		string[] c = text.Split(new char[] {' '});
+		string[] words = text.Split(new char[] {' '});
 		
-		foreach(string s in c) {
+		foreach(string s in words) {
 			if (s == "<br>" || (line + " " + s).Length > charsPerLine) {
 				line = line.Trim();
 				UIListItem item = (UIListItem)list.CreateItem(stringItemPrefab, line);				

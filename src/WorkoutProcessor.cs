@@ -204,12 +204,12 @@
 				activeWorkout_ = workout;
 				activeStepWaitingToBegin_ = false;
 				exercisesEnumerator_ = workout.session.exercises.GetEnumerator();
-				int _b = 0;
+				int i = 0;
 				if (atExercise < workout.session.exercises.Count) {
-					while (_b <= atExercise) {
+					while (i <= atExercise) {
 						exercisesEnumerator_.MoveNext();
 						exerciseIndex_ += 1;
-						_b += 1;
+						i += 1;
 					}
 				}
 				activeExercise_ = exercisesEnumerator_.Current;
