@@ -165,7 +165,7 @@ public class InfoViewController : MonoBehaviour {
 	{
 		if (blogPosts.Count == 0) {
 			InteractiveRSSUtility rssObj = GameObject.Find("rssObject").GetComponent<InteractiveRSSUtility>();
-			rssObj.getRSSUpdates("http://www.practice-blog.example/blog?format=feed&type=rss", 0, feedsDidFinish, feedsHadAnError);
+			rssObj.getRSSUpdates("http://www.practice-blog.example/blog?format=feed&type=rss", InteractiveRSSUtility.ALL_FEEDS, feedsDidFinish, feedsHadAnError);
 		}
 		activatePage("blog");
 	}
