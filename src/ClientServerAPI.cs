@@ -629,13 +629,13 @@ public class ClientServerAPI : MonoBehaviour
 	public void getPrefsFromServer()
 	{
 		preferences_ = cleanUpForJson(preferences_);
-		JsonReader prefString = new JsonReader(preferences_);
-		serverEventController.applyThisPref(prefString);
+		JsonReader prefReader = new JsonReader(preferences_);
+		serverEventController.applyThisPref(prefReader);
 	}
 	public void getYogaFeaturesFromServer()
 	{
-		JsonReader featureString = new JsonReader(appsInfo_Features_Yoga);
-		serverEventController.applyThisFeature(featureString);
+		JsonReader featureReader = new JsonReader(appsInfo_Features_Yoga);
+		serverEventController.applyThisFeature(featureReader);
 	}
 	public string getUsername()
 	{
