@@ -49,8 +49,7 @@ public static partial class Levels
         social.AddComponent<BoxCollider>();
         social.AddComponent<SocialIndicatorResponder>().rotationalSpeed = 30f;
         var rotisserie = cues.GetComponent<VisualCueRotisserie>();
-        Control<UIButton>("left", cues, rotisserie, "rotateLeft");
-        Control<UIButton>("right", cues, rotisserie, "rotateRight");
+        Buttons(cues, rotisserie, "left", "rotateLeft", "right", "rotateRight");
         rotisserie.animationDuration = 0.5f;
         rotisserie.cue = new[] { anatomy, dial, social };
         dial.transform.position = Left;

@@ -1,4 +1,4 @@
-// Level 1's menu and its pages (issue 5), through the level as the app builds it.
+// Level 1's menu and its pages, through the level as the app builds it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
