@@ -67,6 +67,7 @@ public class Level0Tests
 
         game.Start().Do("wait 0.5");
         Assert.False(game.Shown("remoteMessaging"));
+        Assert.True(game.Shown("loginPanel/errorText"));
         Assert.Equal("Your subscription time has run out.", game.Text("loginPanel/errorText"));
         Assert.Empty(game.Exceptions());
     }

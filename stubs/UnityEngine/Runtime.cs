@@ -171,9 +171,11 @@ namespace UnityEngine
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private Texture2D texture_;
+        private readonly float startedAt = Time.time;
 
         public string url { get; private set; }
-        public bool isDone { get; private set; }
+        /// <summary>As on the engine, never in the frame that made the request: done from the next frame on.</summary>
+        public bool isDone { get { return Time.time > startedAt; } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
@@ -186,7 +188,6 @@ namespace UnityEngine
             this.url = url;
             try { Fetch(url, postData); }
             catch (Exception e) { error = e.Message; }
-            isDone = true;
         }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
